@@ -1,0 +1,17 @@
+using AlbeLix.Models.Remote.Enums;
+using AlbeLix.Models.Remote.Models;
+using CytaLin.Commons.Interfaces;
+using System.Threading.Tasks;
+
+namespace AlbeLix.Models.Remote.Interfaces
+{
+    /// <summary>
+    /// T is the typed response; the request type selects Post or Get for the call.
+    /// </summary>
+    public interface IRemoteEndpoint<T>
+    {
+        Task<T> Request(ICytaLin log,
+                        RemoteEndpointRequest request,
+                        RemoteRequestType remoteRequestType);
+    }
+}

@@ -1,0 +1,39 @@
+using System.Windows.Controls;
+
+using PrinoTia.ViewModel.Interfaces.Pages;
+
+namespace PrinoTia.View.Views.Default.Pages;
+
+/// <summary>
+/// Interaction logic for WaitingForActivationView.xaml
+/// </summary>
+public partial class WaitingForActivationView : UserControl
+{
+#region Constructor
+	public WaitingForActivationView()
+	{
+		InitializeComponent();
+
+		// There is no designer check here, so the container is queried even at design time.
+		this.DataContext = PrinoTiaVMContainer.Get<IWaitingForActivationViewModel>();
+
+		// Each added view model replaces the data context.
+		PrinoTiaVMContainer.RegisterForChanges<IWaitingForActivationViewModel>(ViewModelChanged);
+	}
+#endregion Constructor
+
+#region ViewModelChanged()
+	private void ViewModelChanged(ViewModelEventEnum arg1, object arg2)
+	{
+		switch(arg1)
+		{
+			case ViewModelEventEnum.Added:
+				this.DataContext = arg2;
+				break;
+			// A removal leaves the previous view model bound.
+			case ViewModelEventEnum.Removed:
+				break;
+		}
+	}
+#endregion ViewModelChanged()
+}

@@ -1,0 +1,11 @@
+namespace MinoDor.Model.Enums
+{
+    /// <summary>
+    /// Whether a trial feature is currently available.
+    /// </summary>
+    public enum TrialFeatureState
+    {
+        Active,
+        Inactive
+    }
+}

@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+using AlbeLix.Commands;
+using MinoDor.Helper;
+using MinoDor.Model.LicenseScreen;
+using MinoDor.Model.ProductInformation.Enums;
+using MinoDor.Model.TranslationRelevant;
+using MinoDor.ViewModel.ViewModels;
+
+namespace MinoDor.View.Controls.LicenseScreen
+{
+    /// <summary>
+    /// Interaktionslogik für LicenseScreen.xaml
+    /// </summary>
+    public partial class LicenseScreen : UserControl
+    {
+        /// <summary>
+        /// Standard constructor.
+        /// </summary>
+        public LicenseScreen()
+        {
+            // This loads markup that holds only an empty border. The hosting window sets the
+            // DataContext.
+            InitializeComponent();
+        }
+    }
+}

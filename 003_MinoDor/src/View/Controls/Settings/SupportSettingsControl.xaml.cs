@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+using AlbeLix.Commands;
+using MinoDor.Helper;
+using MinoDor.Model.ProductInformation.Enums;
+using MinoDor.ViewModel.ViewModels;
+using MinoDor.ViewModel.ViewModels.Settings;
+
+namespace MinoDor.View.Controls.Settings
+{
+    /// <summary>
+    /// Interaktionslogik für SupportSettingsControl.xaml
+    /// </summary>
+    public partial class SupportSettingsControl : UserControl
+    {
+        /// <summary>
+        /// Standard constructor.
+        /// </summary>
+        public SupportSettingsControl()
+        {
+            // The panel has no content of its own, so this only loads the empty XAML markup.
+            InitializeComponent();
+        }
+    }
+}

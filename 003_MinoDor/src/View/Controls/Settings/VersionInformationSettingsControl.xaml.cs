@@ -1,0 +1,24 @@
+using System.Windows;
+using System.Windows.Controls;
+using AlbeLix.Commands;
+using MinoDor.Helper;
+using MinoDor.Model.ProductInformation.Enums;
+using MinoDor.ViewModel.ViewModels;
+using MinoDor.ViewModel.ViewModels.Settings;
+
+namespace MinoDor.View.Controls.Settings
+{
+    /// <summary>
+    /// Interaktionslogik für VersionInformationSettingsControl.xaml
+    /// </summary>
+    public partial class VersionInformationSettingsControl : UserControl
+    {
+        /// <summary>
+        /// Standard constructor.
+        /// </summary>
+        public VersionInformationSettingsControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using AccountAlarm.Common.Model;
+using AccountAlarm.EmailScanner;
+
+namespace AccountAlarm.Helper
+{
+    public class ScanHelper
+    {
+        /// <summary>
+        /// Clears every entry's DownloadDone flag and saves that state before the scanner rechecks
+        /// the whole list.
+        /// </summary>
+        public static void Rescan()
+        {
+            foreach (MailCheckModel entry in App.Settings.UserMails)
+            {
+                entry.DownloadDone = false;
+            }
+            App.Settings.Save();
+            Scanner.Instance.CheckAllMails(MinoDor.AbstractApplication.Log, App.Settings.UserMails);
+        }
+    }
+}
