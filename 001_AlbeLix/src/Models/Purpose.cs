@@ -7,6 +7,8 @@ namespace AlbeLix.Models
     {
         Website,
         Shop,
-        Promotion
+        Promotion,
+        Home,
+        Business
     }
 }

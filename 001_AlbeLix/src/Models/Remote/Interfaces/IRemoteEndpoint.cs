@@ -1,6 +1,6 @@
 using AlbeLix.Models.Remote.Enums;
 using AlbeLix.Models.Remote.Models;
-using CytaLin.Commons.Interfaces;
+using AbLog.Commons.Interfaces;
 using System.Threading.Tasks;
 
 namespace AlbeLix.Models.Remote.Interfaces
@@ -10,7 +10,7 @@ namespace AlbeLix.Models.Remote.Interfaces
     /// </summary>
     public interface IRemoteEndpoint<T>
     {
-        Task<T> Request(ICytaLin log,
+        Task<T> Request(IAbLog log,
                         RemoteEndpointRequest request,
                         RemoteRequestType remoteRequestType);
     }

@@ -2,7 +2,7 @@ using RestSharp;
 using System.Collections.Generic;
 
 
-namespace AbUpdate.Model.Remote.Models
+namespace AlbeLix.Models.Remote.Models
 {
     public class RemoteEndpointResponse
     {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-namespace AbUpdate.Model.Remote.Models
+namespace AlbeLix.Models.Remote.Models
 {
     public class RemoteEndpointRequest
     {
@@ -12,12 +12,25 @@ namespace AbUpdate.Model.Remote.Models
 
         public Dictionary<string, string> Values { get; private set; }
 
+        public Dictionary<string, string> AdditionalHeaders { get; private set; }
+
         public RemoteEndpointRequest(
             string route,
             Dictionary<string, string> values)
         {
             Route = route;
             Values = values;
+        }
+
+        public RemoteEndpointRequest(
+            string route,
+            Dictionary<string, string> values,
+            string accessToken,
+            Dictionary<string, string> additionalHeaders)
+            : this(route, values)
+        {
+            AccessToken = accessToken;
+            AdditionalHeaders = additionalHeaders;
         }
 
         public override bool Equals(object obj)

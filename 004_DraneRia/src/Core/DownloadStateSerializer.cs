@@ -1,0 +1,23 @@
+using System.IO;
+using System.Runtime.Serialization;
+
+namespace DraneRia.Core {
+	/// <summary>
+	/// Keeps a download's data and state in a file, so that it can be taken up again.
+	/// </summary>
+	public static class DownloadStateSerializer {
+		private static readonly DataContractSerializer Serializer = new DataContractSerializer(typeof(DownloadItem));
+
+		public static void Serialize( IDownloadItem downloadItem, string path ) {
+			using (var stream = File.Create(path)) {
+				Serializer.WriteObject(stream, downloadItem);
+			}
+		}
+
+		public static IDownloadItem Deserialize( string path ) {
+			using (var stream = File.OpenRead(path)) {
+				return (IDownloadItem)Serializer.ReadObject(stream);
+			}
+		}
+	}
+}
