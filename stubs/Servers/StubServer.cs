@@ -1,0 +1,18 @@
+using Microsoft.AspNetCore.Builder;
+
+namespace Servers
+{
+    /// <summary>
+    /// Builds the web application with the endpoints of every stand-in service.
+    /// </summary>
+    public static class StubServer
+    {
+        public static WebApplication Create(string[] args)
+        {
+            var builder = WebApplication.CreateBuilder(args);
+            var app = builder.Build();
+
+            return app;
+        }
+    }
+}
