@@ -266,10 +266,10 @@ namespace MinoDor
                     return;
                 }
 
-                // Auto updates are downloaded first, and the user is told only when the download
-                // state reaches DownloadCompleted. Other update types are announced right away
+                // DirectDownload updates are downloaded first, and the user is told only when the download
+                // state reaches Finished. Other update types are announced right away
                 // with a link for a manual download.
-                if (result.Result.UpdateType == UpdateType.Auto)
+                if (result.Result.UpdateType == UpdateType.DirectDownload)
                 {
                     manager.RetrieveUpdateAsync(AppInformation, Language.SelectedLanguage.CultureInfo, debug, e =>
                     {
@@ -297,7 +297,7 @@ namespace MinoDor
                                 break;
                             case UpdateDownloadState.DownloadTerminate:
                                 break;
-                            case UpdateDownloadState.DownloadCompleted:
+                            case UpdateDownloadState.Finished:
                                 UpdateDownloaded(result.Result);
                                 break;
                         }

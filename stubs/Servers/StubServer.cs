@@ -11,6 +11,7 @@ namespace Servers
         {
             var builder = WebApplication.CreateBuilder(args);
             var app = builder.Build();
+            UpdateService.Map(app);
 
             return app;
         }

@@ -8,7 +8,6 @@ namespace DraneRia.Core {
 		Downloading,
 		Finishing,
 		Finished,
-		Completed,
 		Stopped,
 		Error,
 		NotFound,

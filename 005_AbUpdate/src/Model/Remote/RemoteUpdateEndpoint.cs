@@ -1,5 +1,5 @@
 using AbLog.Commons.Interfaces;
-using AbUpdate.Model.Remote.Models;
+using AlbeLix.Models.Remote.Models;
 using AlbeLix.Models;
 using RestSharp;
 using System.Text.Json.Nodes;

@@ -11,7 +11,7 @@ using System.ComponentModel;
 using System.Globalization;
 using AbUpdate.Model.Helper;
 using System.Text.Json.Nodes;
-using AbUpdate.Model.Remote.Models;
+using AlbeLix.Models.Remote.Models;
 using System.IO;
 using System.Collections.Generic;
 
@@ -263,7 +263,7 @@ namespace AbUpdate.Model.Remote
                         });
                         break;
 
-                    case DownloadState.Completed:
+                    case DownloadState.Finished:
                         File.Delete(downloadStateFile);
 
                         downloadCallback.Invoke(new UpdateDownloadEventData
