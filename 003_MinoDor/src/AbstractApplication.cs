@@ -705,7 +705,7 @@ namespace MinoDor
             AppInformation.Features.LiteRegistration = true;
             AppInformation.Purpose = Purpose.Home;
             AppInformation.CompanyName = "Obrotia-Test";
-            PrinoTiaFacade.Compose(AppInformation, Language.SelectedLanguage.CultureInfo, Log, PrinoTiaTypeEnum.Trial, Language);
+            PrinoTiaFacade.Compose(AppInformation, Language.SelectedLanguage.CultureInfo, Log, PrinoTiaTypeEnum.Default, Language);
             await PrinoTiaFacade.StartRegistration();
             // The folder is deleted only after the awaited registration has finished. Because this
             // method is async void, the caller's shutdown call does not wait for it.
@@ -1171,11 +1171,11 @@ namespace MinoDor
             }
             else if (AppInformation.Features.UseOptionalRegistration)
             {
-                PrinoTiaFacade.Compose(appInformation, Language.SelectedLanguage.CultureInfo, Log, PrinoTiaTypeEnum.Optional, Language);
+                PrinoTiaFacade.Compose(appInformation, Language.SelectedLanguage.CultureInfo, Log, PrinoTiaTypeEnum.MelvaLio, Language);
             }
             else
             {
-                PrinoTiaFacade.Compose(appInformation, Language.SelectedLanguage.CultureInfo, Log, PrinoTiaTypeEnum.Trial, Language);
+                PrinoTiaFacade.Compose(appInformation, Language.SelectedLanguage.CultureInfo, Log, PrinoTiaTypeEnum.Default, Language);
             }
 
             return await PrinoTiaFacade.StartRegistrationBoolean();

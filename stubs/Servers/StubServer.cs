@@ -11,6 +11,8 @@ namespace Servers
         {
             var builder = WebApplication.CreateBuilder(args);
             var app = builder.Build();
+            RegistrationService.Map(app);
+            LicenseService.Map(app);
 
             return app;
         }

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using AlbeLix.Helper;
 using AlbeLix.Models;
-using CytaLin.Commons.Interfaces;
+using AbLog.Commons.Interfaces;
 using PrinoTia.Model.Interfaces;
 using PrinoTia.Model.Models;
 using PrinoTia.Model.Providers.Interfaces;
@@ -27,7 +27,7 @@ namespace PrinoTia.Model.Registration
         private readonly ILocalRegistrationService _localRegistrationService;
         private readonly IRemoteLicenseService _remoteLicenseService;
         private readonly IRemoteRegistrationService _remoteRegistrationService;
-        private readonly ICytaLin _logger;
+        private readonly IAbLog _logger;
 
         // If offline for more than 30 days, you lose your license
         private const int _licenseOfflineValidationMaxDays = 30;
@@ -40,7 +40,7 @@ namespace PrinoTia.Model.Registration
             ILocalRegistrationService localRegistrationService,
             IEmailValidationProvider emailValidationProvider,
             ITrialCalculationProvider trialCalculationProvider,
-            ICytaLin logger)
+            IAbLog logger)
         {
             Guard.ThrowIfNull(remoteLicenseService, nameof(remoteLicenseService));
             Guard.ThrowIfNull(remoteRegistrationService, nameof(remoteRegistrationService));
@@ -345,9 +345,7 @@ namespace PrinoTia.Model.Registration
                 return int.MaxValue;
             }
 
-            // Computed as now minus the end date, so the result is negative while the date lies
-            // ahead; for example ten days before it gives -10.
-            var daysUntilLicenseExpires = (DateTime.UtcNow - licenseInformation.ValidUntil.Value).Days;
+            var daysUntilLicenseExpires = (licenseInformation.ValidUntil.Value - DateTime.UtcNow).Days;
             return daysUntilLicenseExpires;
         }
 

@@ -6,7 +6,7 @@ using AlbeLix.Models.Remote;
 using AlbeLix.Models.Remote.Enums;
 using AlbeLix.Models.Remote.Interfaces;
 using AlbeLix.Models.Remote.Models;
-using CytaLin.Commons.Interfaces;
+using AbLog.Commons.Interfaces;
 using PrinoTia.Model.Registration.Remote.Models;
 using RestSharp;
 using RestSharp.Authenticators;
@@ -35,14 +35,14 @@ namespace PrinoTia.Model.Registration.Remote
             _client = new RestClient(_host);
         }
 
-        public async Task<RemoteEndpointLicenseResponse> Request(ICytaLin log, RemoteEndpointRequest request, RemoteRequestType remoteRequestType)
+        public async Task<RemoteEndpointLicenseResponse> Request(IAbLog log, RemoteEndpointRequest request, RemoteRequestType remoteRequestType)
         {
             Guard.ThrowIfNull(request, nameof(request));
 
             // No method is given, so the request uses the RestSharp default method.
             var restRequest = new RestRequest(request.Route);
             restRequest.AddQueryParameter("access_token", _token);
-            restRequest.AddHeader("x-abs-tortetro-version", TorteTroInfo.VersionFormatted);
+            restRequest.AddHeader("x-abs-tortetro-version", AbCoreInfo.VersionFormatted);
             restRequest.AddHeader("x-abs-tortetro-type", "dotnet");
 
             // Add additional headers

@@ -7,7 +7,7 @@ using AlbeLix.Models.Remote;
 using AlbeLix.Models.Remote.Enums;
 using AlbeLix.Models.Remote.Interfaces;
 using AlbeLix.Models.Remote.Models;
-using CytaLin.Commons.Interfaces;
+using AbLog.Commons.Interfaces;
 using RestSharp;
 using RestSharp.Authenticators;
 
@@ -34,7 +34,7 @@ namespace PrinoTia.Model.Registration.Remote
             _client = new RestClient(_host);
         }
 
-        public async Task<RemoteEndpointResponse> Request(ICytaLin log, RemoteEndpointRequest request, RemoteRequestType remoteRequestType)
+        public async Task<RemoteEndpointResponse> Request(IAbLog log, RemoteEndpointRequest request, RemoteRequestType remoteRequestType)
         {
             Guard.ThrowIfNull(request, nameof(request));
             
@@ -44,10 +44,10 @@ namespace PrinoTia.Model.Registration.Remote
             // define request methode
             switch (remoteRequestType)
             {
-                case RemoteRequestType.POST:
+                case RemoteRequestType.Post:
                     requestMethod = Method.Post;
                     break;
-                case RemoteRequestType.GET:
+                case RemoteRequestType.Get:
                     requestMethod = Method.Get;
                     break;
             }
@@ -56,7 +56,7 @@ namespace PrinoTia.Model.Registration.Remote
             var restRequest = new RestRequest(request.Route, requestMethod);
             restRequest.AddQueryParameter("access_token", _token);
 
-            restRequest.AddHeader("x-abs-tortetro-version", TorteTroInfo.VersionFormatted);
+            restRequest.AddHeader("x-abs-tortetro-version", AbCoreInfo.VersionFormatted);
             restRequest.AddHeader("x-abs-tortetro-type", "dotnet");
 
             // Add additional headers

@@ -1,7 +1,7 @@
 using AlbeLix.Helper;
 using AlbeLix.Models;
 using AlbeLix.ViewModels;
-using CytaLin.Commons.Interfaces;
+using AbLog.Commons.Interfaces;
 using PrinoTia.Model.Interfaces;
 using PrinoTia.Model.Registration.Enums;
 using PrinoTia.Model.Registration.Remote.Enums;
@@ -21,7 +21,7 @@ namespace PrinoTia.ViewModel.ViewModels.License
 	/// </summary>
 	public class LicenseRegistrationViewModel : BaseViewModel, IDisposable, IRegistrationViewModel
 	{
-		private readonly ICytaLin _log;
+		private readonly IAbLog _log;
 		private readonly IRegistrationManager _registrationManager;
 		private readonly AppInformation _appInformation;
 		private readonly IMediator _mediator;
@@ -38,7 +38,7 @@ namespace PrinoTia.ViewModel.ViewModels.License
 
 		public LicenseRegistrationViewModel(
 			AppInformation appInformation,
-			ICytaLin log,
+			IAbLog log,
 			IMediator mediator,
 			IRegistrationManager registration)
 		{

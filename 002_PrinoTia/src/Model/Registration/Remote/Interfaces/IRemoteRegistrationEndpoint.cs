@@ -1,4 +1,6 @@
 using System.Threading.Tasks;
+using AlbeLix.Models.Remote.Enums;
+using AlbeLix.Models.Remote.Models;
 using PrinoTia.Model.Registration.Remote.Enums;
 using PrinoTia.Model.Registration.Remote.Models;
 

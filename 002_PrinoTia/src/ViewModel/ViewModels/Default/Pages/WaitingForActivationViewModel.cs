@@ -2,7 +2,7 @@ using AlbeLix.Commands;
 using AlbeLix.Helper;
 using AlbeLix.Models;
 using AlbeLix.ViewModels;
-using CytaLin.Commons.Interfaces;
+using AbLog.Commons.Interfaces;
 using PrinoTia.Model.Interfaces;
 using PrinoTia.Model.Models;
 using PrinoTia.Model.Registration.Remote.Enums;
@@ -36,7 +36,7 @@ namespace PrinoTia.ViewModel.ViewModels.Default.Pages
 		/// s after the second, 15 s after the third.
 		/// </summary>
 		private const int RESEND_TARPIT_MULTIPLICANT = 5;
-		private readonly ICytaLin _log;
+		private readonly IAbLog _log;
 		private readonly IMediator _mediator;
 		private readonly IRegistrationManager _registrationManager;
 		private readonly Timer _timer;
@@ -99,7 +99,7 @@ namespace PrinoTia.ViewModel.ViewModels.Default.Pages
 
 
 		public WaitingForActivationViewModel(
-			ICytaLin log,
+			IAbLog log,
 			IMediator mediator,
 			IRegistrationManager registrationManager,
 			IRemoteRegistrationService remoteRegistrationService,
@@ -245,12 +245,11 @@ namespace PrinoTia.ViewModel.ViewModels.Default.Pages
 			// no view.
 			switch (newsletterResponse.UserInNewsletterStatus)
 			{
-				case UserInNewsletterStatus.ForbiddenAccessToken:
 				case UserInNewsletterStatus.InvalidAccessToken:
-				case UserInNewsletterStatus.InvalidEmail:
+				case UserInNewsletterStatus.InvalidInformation:
 				case UserInNewsletterStatus.TooManyRequests:
 				case UserInNewsletterStatus.ServerError:
-				case UserInNewsletterStatus.Error:
+				case UserInNewsletterStatus.Unknown:
 				{
 					_mediator.NotifyColleagues("ShowSoftErrorView", newsletterResponse);
 					break;

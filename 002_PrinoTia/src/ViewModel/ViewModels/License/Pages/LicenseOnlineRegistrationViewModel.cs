@@ -2,9 +2,10 @@ using AlbeLix.Commands;
 using AlbeLix.Helper;
 using AlbeLix.Models;
 using AlbeLix.ViewModels;
-using LordaNia.Interface;
-using CytaLin.Commons.Interfaces;
+using AbLanguage.Interface;
+using AbLog.Commons.Interfaces;
 using PrinoTia.Model.Interfaces;
+using PrinoTia.Model.Models;
 using PrinoTia.Model.Providers.Interfaces;
 using PrinoTia.Model.Registration.Enums;
 using PrinoTia.Model.Registration.Remote.Enums;
@@ -32,7 +33,7 @@ namespace PrinoTia.ViewModel.ViewModels.License.Pages
 		#region Services
 		private readonly IRegistrationManager _registrationManager;
 		private readonly IEmailValidationProvider _emailValidationProvider;
-		private readonly ICytaLin _log;
+		private readonly IAbLog _log;
 		private readonly IMediator _mediator;
 		private readonly ILanguage _language;
 		#endregion
@@ -150,7 +151,7 @@ namespace PrinoTia.ViewModel.ViewModels.License.Pages
 			IRegistrationManager registrationManager,
 			IEmailValidationProvider emailValidationProvider,
 			IMediator mediator,
-			ICytaLin log,
+			IAbLog log,
 			AppInformation appInformation,
 			CultureInfo cultureInfo,
 			ILanguage language)
