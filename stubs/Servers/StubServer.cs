@@ -12,6 +12,8 @@ namespace Servers
             var builder = WebApplication.CreateBuilder(args);
             var app = builder.Build();
             UpdateService.Map(app);
+            RegistrationService.Map(app);
+            LicenseService.Map(app);
 
             return app;
         }
