@@ -14,6 +14,7 @@ namespace Servers
             UpdateService.Map(app);
             RegistrationService.Map(app);
             LicenseService.Map(app);
+            PricingService.Map(app);
 
             return app;
         }

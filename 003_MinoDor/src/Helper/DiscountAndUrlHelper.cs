@@ -35,13 +35,16 @@ namespace MinoDor.Helper
             { Dialog.TrialWithin, "trial-within" },
             { Dialog.TrialExpiredSpecialOffer, "trial-expired-specialoffer" },
             { Dialog.TrialExpired, "trial-expired" },
-            { Dialog.TrialFunctionUpgrade, "trial-functionupgrade" }
+            { Dialog.TrialFunctionUpgrade, "trial-functionupgrade" },
+            { Dialog.TrialFirstTimeDiscount, "trial-firsttimediscount" },
+            { Dialog.TrialSoonExpiringSpecialOffer, "trial-soonexpiring-specialoffer" },
+            { Dialog.TrialSoonExpiringFirstTimeOfferSpecialOffer, "trial-soonexpiring-firsttimeoffer-specialoffer" }
         };
 
 
         /// <summary>
-        /// Only the two special-offer dialogs map to Offer, so only they get the discount link and
-        /// a remote offer lookup.
+        /// Only the special-offer and first-time discount dialogs map to Offer, so only they get the
+        /// discount link and a remote offer lookup.
         /// </summary>
         private static readonly Dictionary<Dialog, Discount> _dialogDiscounts = new()
         {
@@ -53,7 +56,10 @@ namespace MinoDor.Helper
             { Dialog.TrialWithin, Discount.None },
             { Dialog.TrialExpiredSpecialOffer, Discount.Offer },
             { Dialog.TrialExpired, Discount.None },
-            { Dialog.TrialFunctionUpgrade, Discount.None }
+            { Dialog.TrialFunctionUpgrade, Discount.None },
+            { Dialog.TrialFirstTimeDiscount, Discount.Offer },
+            { Dialog.TrialSoonExpiringSpecialOffer, Discount.Offer },
+            { Dialog.TrialSoonExpiringFirstTimeOfferSpecialOffer, Discount.Offer }
         };
 
         private static readonly Dictionary<Discount, string> _functions = new()

@@ -1,7 +1,7 @@
 using AlbeLix.Extensions;
 using AlbeLix.Helper;
 using AlbeLix.Models;
-using CytaLin.Commons.Interfaces;
+using AbLog.Commons.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -23,7 +23,7 @@ namespace MinoDor.Helper
         /// path. Returns true only if the zip exists afterwards. Most failures are logged instead
         /// of thrown.
         /// </summary>
-        public static async Task<bool> WriteSysInfoToFile(string path, AppInformation appInfo, ICytaLin logger,
+        public static async Task<bool> WriteSysInfoToFile(string path, AppInformation appInfo, IAbLog logger,
             List<string> additionalFiles)
         {
             return await Task<bool>.Factory.StartNew(() =>

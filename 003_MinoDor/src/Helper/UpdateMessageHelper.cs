@@ -1,5 +1,5 @@
 using AlbeLix.Helper;
-using CytaLin.Commons.Interfaces;
+using AbLog.Commons.Interfaces;
 using System;
 using System.Windows;
 
@@ -11,7 +11,7 @@ namespace MinoDor.Helper
         /// Asks the user to open the download page. Does nothing when there is no WPF Application.
         /// When translations are missing, it logs instead of showing anything.
         /// </summary>
-        public static void ShowManualUpdateAvailable(string programName, string url, string version = null, ICytaLin logger = null)
+        public static void ShowManualUpdateAvailable(string programName, string url, string version = null, IAbLog logger = null)
         {
             ViewHelper.ExecuteOnGuiThread((Action)(() =>
             {
@@ -54,7 +54,7 @@ namespace MinoDor.Helper
         /// Information-only variant with an OK button and no link. It shows no owner window, unlike
         /// the manual-update dialog.
         /// </summary>
-        public static void ShowUpdateAvailable(string programName, string version = null, ICytaLin logger = null)
+        public static void ShowUpdateAvailable(string programName, string version = null, IAbLog logger = null)
         {
             ViewHelper.ExecuteOnGuiThread((Action)(() =>
             {

@@ -1,5 +1,5 @@
 using AlbeLix.Models;
-using LordaNia;
+using AbLanguage;
 
 namespace MinoDor.Model.Interfaces
 {

@@ -4,7 +4,7 @@ using AlbeLix.Commands;
 using MinoDor.Helper;
 using MinoDor.Model.LicenseScreen;
 using MinoDor.Model.Pricing.Remote.Enums;
-using BelraRel.ViewModel.ViewModels;
+using AbNotification.ViewModel.ViewModels;
 
 namespace MinoDor.ViewModel.ViewModels
 {
@@ -77,7 +77,7 @@ namespace MinoDor.ViewModel.ViewModels
 
         private void OnBuy(object obj)
         {
-            DrabeRex.DrabeRexFacade.AddLocalEventTelemetry("limitation_screens", "license_clicked", false);
+            AbTelemetry.AbTelemetryFacade.AddLocalEventTelemetry("limitation_screens", "license_clicked", false);
 
             // An override link takes precedence. Otherwise the offer URL is built, and nothing
             // opens when it comes back empty.

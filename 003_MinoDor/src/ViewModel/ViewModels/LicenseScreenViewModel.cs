@@ -8,8 +8,8 @@ using MinoDor.Helper;
 using MinoDor.Model.LicenseScreen;
 using MinoDor.Model.Pricing.Remote.Enums;
 using MinoDor.Model.Pricing.Remote.Models;
-using CytaLin.Commons.Interfaces;
-using DrabeRex;
+using AbLog.Commons.Interfaces;
+using AbTelemetry;
 
 namespace MinoDor.ViewModel.ViewModels
 {
@@ -148,7 +148,7 @@ namespace MinoDor.ViewModel.ViewModels
         /// </summary>
         public LicenseScreenViewModel(
             LicenseScreenParameter parameter,
-            ICytaLin? log = null,
+            IAbLog? log = null,
             bool firstTimeDiscount = false
         ) : base(log, parameter)
         {
@@ -166,7 +166,7 @@ namespace MinoDor.ViewModel.ViewModels
         protected override void Buy(object obj)
         {
             // The telemetry event name depends on the first-time discount flag.
-            DrabeRex.DrabeRexFacade.AddLocalEventTelemetry("limitation_screens", FirstTimeDiscount ? "license_firsttime_clicked" : "license_clicked", false);
+            AbTelemetry.AbTelemetryFacade.AddLocalEventTelemetry("limitation_screens", FirstTimeDiscount ? "license_firsttime_clicked" : "license_clicked", false);
 
             if (!string.IsNullOrEmpty(_parameter.OverrideWebsiteLink))
             {
@@ -187,7 +187,7 @@ namespace MinoDor.ViewModel.ViewModels
         }
 
         /// <inheritdoc />
-        protected override void LanguageChanged(LordaNia.Model.LanguageMeta newLanguage)
+        protected override void LanguageChanged(AbLanguage.Model.LanguageMeta newLanguage)
         {
             // Only texts read through Language are re-raised here. A new translated property must
             // be added to this list.

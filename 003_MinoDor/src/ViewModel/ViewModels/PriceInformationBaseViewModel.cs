@@ -7,9 +7,9 @@ using AlbeLix.ViewModels;
 using MinoDor.Model.Interfaces;
 using MinoDor.Model.Pricing.Remote.Enums;
 using MinoDor.Model.Pricing.Remote.Models;
-using LordaNia;
-using LordaNia.Model;
-using CytaLin.Commons.Interfaces;
+using AbLanguage;
+using AbLanguage.Model;
+using AbLog.Commons.Interfaces;
 
 namespace MinoDor.ViewModel.ViewModels
 {
@@ -104,7 +104,7 @@ namespace MinoDor.ViewModel.ViewModels
         /// <summary>
         /// Logger if any.
         /// </summary>
-        protected readonly ICytaLin? _log;
+        protected readonly IAbLog? _log;
         /// <summary>
         /// The price information parameter.
         /// </summary>
@@ -121,7 +121,7 @@ namespace MinoDor.ViewModel.ViewModels
         /// <summary>
         /// Constructor
         /// </summary>
-        public PriceInformationBaseViewModel(ICytaLin? log, IPriceInformation parameter)
+        public PriceInformationBaseViewModel(IAbLog? log, IPriceInformation parameter)
         {
             // The parameter, its AppInformation and its Language are checked before anything is
             // stored, and derived view models read them without null checks.

@@ -1,5 +1,4 @@
 using System.Windows;
-using MinoDor.Commons;
 using MinoDor.Model.Enums;
 using MinoDor.Model.Pricing.Remote.Enums;
 using MinoDor.Model.TrialScreen;

@@ -1,10 +1,9 @@
 using System.Windows;
 using AlbeLix.Helper;
-using MinoDor.Commons;
 using MinoDor.Helper;
 using MinoDor.Model.Enums;
 using MinoDor.Model.Pricing.Remote.Enums;
-using MinoDor.Model.Pricing.Remote.Response;
+using MinoDor.Model.Pricing.Remote.Models;
 using MinoDor.Model.TrialScreen;
 using AbLanguage.Model;
 using AbLog.Commons.Interfaces;
@@ -60,8 +59,8 @@ namespace MinoDor.ViewModel.ViewModels
         /// This is used to set a state for the style of the feature/title box border.
         /// </summary>
         public TrialFeatureState FeatureState => DaysLeft > 0
-            ? TrialFeatureState.InTrial
-            : TrialFeatureState.TrialExpired;
+            ? TrialFeatureState.Active
+            : TrialFeatureState.Inactive;
 
         /// <summary>
         /// The assigned number of days a user can use the trial. (Displayed with <see cref="MaxDaysText"/>)

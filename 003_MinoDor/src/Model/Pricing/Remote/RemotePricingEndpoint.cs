@@ -4,7 +4,7 @@ using AlbeLix.Models.Remote;
 using AlbeLix.Models.Remote.Enums;
 using AlbeLix.Models.Remote.Interfaces;
 using AlbeLix.Models.Remote.Models;
-using CytaLin.Commons.Interfaces;
+using AbLog.Commons.Interfaces;
 using RestSharp;
 using System;
 using System.Threading;
@@ -40,7 +40,7 @@ namespace MinoDor.Model.Pricing.Remote
         /// Builds and sends one REST request. Any request type not handled in the switch is sent as
         /// GET.
         /// </summary>
-        public async Task<RemoteEndpointResponse> Request(ICytaLin log, RemoteEndpointRequest request, RemoteRequestType remoteRequestType)
+        public async Task<RemoteEndpointResponse> Request(IAbLog log, RemoteEndpointRequest request, RemoteRequestType remoteRequestType)
         {
             Guard.ThrowIfNull(request, nameof(request));
 
@@ -63,7 +63,7 @@ namespace MinoDor.Model.Pricing.Remote
             restRequest.AddQueryParameter("access_token", _token);
 
             // Version of TorteTro Project
-            restRequest.AddHeader("x-abs-tortetro-version", TorteTroInfo.VersionFormatted);
+            restRequest.AddHeader("x-abs-tortetro-version", AbCoreInfo.VersionFormatted);
             restRequest.AddHeader("x-abs-tortetro-type", "dotnet");
 
             // Caller headers are added after the fixed version headers.

@@ -6,7 +6,7 @@ using AlbeLix.Models.Remote.Interfaces;
 using AlbeLix.Models.Remote.Models;
 using MinoDor.Model.Pricing.Remote.Interfaces;
 using MinoDor.Model.Pricing.Remote.Models;
-using CytaLin.Commons.Interfaces;
+using AbLog.Commons.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +25,7 @@ namespace MinoDor.Model.Pricing.Remote
         /// NullReferenceException.
         /// </summary>
         private static Lazy<RemotePricingService> _lazyInstance;
-        private readonly ICytaLin _log;
+        private readonly IAbLog _log;
         private readonly IRemoteEndpoint<RemoteEndpointResponse> _remotePriceEndpoint;
 
         public static RemotePricingService Instance => _lazyInstance.Value;
@@ -38,7 +38,7 @@ namespace MinoDor.Model.Pricing.Remote
         /// Must be called before Instance is read. Calling it again replaces the lazy holder, so
         /// later reads of Instance get a new service bound to the new log.
         /// </summary>
-        public static void InitializeService(ICytaLin log)
+        public static void InitializeService(IAbLog log)
         {
             Guard.ThrowIfNull(log, nameof(log));
             _lazyInstance = new Lazy<RemotePricingService>(() => new RemotePricingService(log));
@@ -48,19 +48,23 @@ namespace MinoDor.Model.Pricing.Remote
 
         #region Constructor
 
-        private RemotePricingService(ICytaLin log)
+        private RemotePricingService(IAbLog log)
         {
             _log = log;
-            // Field initializers run before the constructor body, so the host and token are
-            // already set when the endpoint is built here.
-            _remotePriceEndpoint = new RemotePricingEndpoint(_remoteLicenseHost, _priceInformationAccessToken);
+            // Field initializers run before the constructor body, so the token is already set when
+            // the endpoint is built here.
+            _remotePriceEndpoint = new RemotePricingEndpoint(RemotePricingHost, _priceInformationAccessToken);
         }
 
         #endregion Constructor
 
         #region Internal Fields
 
-        private readonly string _remoteLicenseHost = @"https://datahub.pricing.example/v1/";
+        /// <summary>
+        /// Host of the pricing server; read when the service is first built after InitializeService.
+        /// </summary>
+        public static string RemotePricingHost = @"https://datahub.pricing.example/v1/";
+
         private readonly string _routePriceInformation = @"products/{0}";
         /// <summary>
         /// AppId is appended straight after the literal, so AppId 42 gives

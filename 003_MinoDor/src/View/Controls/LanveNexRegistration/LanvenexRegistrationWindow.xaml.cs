@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using AlbeLix.Helper;
 using MinoDor.Model.LanvenexRegistration;
-using CytaLin.Commons.Interfaces;
+using AbLog.Commons.Interfaces;
 
 namespace MinoDor.View.Controls.LanveNexRegistration
 {
@@ -17,7 +17,7 @@ namespace MinoDor.View.Controls.LanveNexRegistration
     {
         private readonly string _appName;
         private readonly string _userMailAddress;
-        private readonly ICytaLin _logger;
+        private readonly IAbLog _logger;
 
         /// <summary>
         /// Constructor to check the serial Pgy5
@@ -25,7 +25,7 @@ namespace MinoDor.View.Controls.LanveNexRegistration
         /// <param name="applicationName">Applicationname</param>
         /// <param name="mailAddress">MailAddress to check serialnumber only (can be empty string)</param>
         /// <param name="logger">Logger if any</param>
-        public LanvenexRegistrationWindow(string applicationName, string mailAddress, ICytaLin logger)
+        public LanvenexRegistrationWindow(string applicationName, string mailAddress, IAbLog logger)
         {
             // This is checked before InitializeComponent, so an empty name fails before any
             // control is built.

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using BelraRel.Interface;
+using AbNotification.Interface;
 
 namespace MinoDor.View.Controls.LicenseNotification
 {

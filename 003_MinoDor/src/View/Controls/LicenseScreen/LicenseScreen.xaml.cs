@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using AlbeLix.Commands;
 using MinoDor.Helper;
 using MinoDor.Model.LicenseScreen;
-using MinoDor.Model.ProductInformation.Enums;
-using MinoDor.Model.TranslationRelevant;
 using MinoDor.ViewModel.ViewModels;
 
 namespace MinoDor.View.Controls.LicenseScreen

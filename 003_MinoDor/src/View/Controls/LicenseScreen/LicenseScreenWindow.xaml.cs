@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using CytaLin.Commons.Interfaces;
+using AbLog.Commons.Interfaces;
 using MinoDor.Model.LicenseScreen;
 using MinoDor.ViewModel.ViewModels;
 
@@ -19,7 +19,7 @@ namespace MinoDor.View.Controls.LicenseScreen
         /// <summary>
         /// Constructor
         /// </summary>
-        public LicenseScreenWindow(LicenseScreenParameter parameter, bool firstTimeDiscount = false, ICytaLin? log = null)
+        public LicenseScreenWindow(LicenseScreenParameter parameter, bool firstTimeDiscount = false, IAbLog? log = null)
         {
             // The window starts at the largest size and is sized to its content once the content
             // has loaded.
@@ -51,7 +51,7 @@ namespace MinoDor.View.Controls.LicenseScreen
         {
             AlbeLix.Helper.WindowHelper.ResizeToContent(this, LicenseScreen, false); // Requires being loaded first
             // The telemetry event name depends on whether the first-time discount screen is shown.
-            DrabeRex.DrabeRexFacade.AddLocalEventTelemetry("limitation_screens", LicenseScreenViewModel.FirstTimeDiscount ? "license_firsttime_shown" : "license_shown", true);
+            AbTelemetry.AbTelemetryFacade.AddLocalEventTelemetry("limitation_screens", LicenseScreenViewModel.FirstTimeDiscount ? "license_firsttime_shown" : "license_shown", true);
         }
     }
 }

@@ -2,9 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using AlbeLix.Commands;
 using MinoDor.Helper;
-using MinoDor.Model.ProductInformation.Enums;
 using MinoDor.ViewModel.ViewModels;
-using MinoDor.ViewModel.ViewModels.Settings;
 
 namespace MinoDor.View.Controls.Settings
 {

@@ -13,6 +13,9 @@ namespace MinoDor.Model.Pricing.Remote.Enums
         TrialWithin,
         TrialExpiredSpecialOffer,
         TrialExpired,
-        TrialFunctionUpgrade
+        TrialFunctionUpgrade,
+        TrialFirstTimeDiscount,
+        TrialSoonExpiringSpecialOffer,
+        TrialSoonExpiringFirstTimeOfferSpecialOffer
     }
 }
