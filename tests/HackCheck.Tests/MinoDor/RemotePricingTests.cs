@@ -67,6 +67,9 @@ namespace HackCheck.Tests.MinoDor
                 if (e.PropertyName == nameof(TipScreenViewModel.BuyDescription))
                     fetched.TrySetResult();
             };
+            // The price may have come before the handler was added.
+            if (viewModel.CurrentPrice > 0)
+                fetched.TrySetResult();
             await fetched.Task.WaitAsync(TimeSpan.FromSeconds(10));
 
             Assert.Equal(19.95, viewModel.CurrentPrice);
