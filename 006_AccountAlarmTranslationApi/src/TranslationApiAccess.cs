@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using AccountAlarm.Common.Model.Translation;
+using HackCheck.Model.Translation;
 using System.Security.Authentication;
 using Newtonsoft.Json;
 using System.Collections.Generic;

@@ -16,6 +16,7 @@ namespace Servers
             LicenseService.Map(app);
             PricingService.Map(app);
             LanvenexService.Map(app);
+            InvitationService.Map(app);
 
             return app;
         }

@@ -1,3 +1,4 @@
+using AccountAlarm.TranslationApi;
 using AlbeLix.Extensions.System.Threading.Tasks;
 using AbLog.Commons.Interfaces;
 using HackCheck.Model;
@@ -162,13 +163,23 @@ namespace HackCheck.Helper
         public static string GetHashCode(string mail)
         {
             // The settings ID is prefixed, so the same mail gives a different value under a
-            // different ID. The sign is dropped, so -123 and 123 both give "123".
-            int hashCode = (App.Settings.ID + mail).GetHashCode();
+            // different ID. The sign is dropped, so -123 and 123 both give "123". The hash stays
+            // the same across runs, so a code mailed before a restart still matches.
+            int hashCode = GetStableHashCode(App.Settings.ID + mail);
             if (hashCode < 0)
             {
                 hashCode *= -1;
             }
             return hashCode.ToString();
+        }
+
+        /// <summary>
+        /// A hash of the text that, unlike string.GetHashCode, is the same in every run: the first
+        /// four bytes of its SHA-256.
+        /// </summary>
+        public static int GetStableHashCode(string value)
+        {
+            return BitConverter.ToInt32(SHA256.HashData(Encoding.UTF8.GetBytes(value)), 0);
         }
 
         /// <summary>
@@ -230,7 +241,7 @@ namespace HackCheck.Helper
             {
                 for (int i = 0; i < breaches.Count; i++)
                 {
-                    var translation = await TranslationApiAccess.GetTranslation(GeneralHelper.StripHtml(breaches[i].Description), log);
+                    var translation = await TranslationApiAccess.Instance.GetTranslation(GeneralHelper.StripHtml(breaches[i].Description));
                     log?.Info($"Got the translation for {mailViewModel.Email}({i})");
                     if (mailViewModel.Breaches.Count > 0)
                     {

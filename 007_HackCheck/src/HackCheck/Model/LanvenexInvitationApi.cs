@@ -9,7 +9,7 @@ namespace HackCheck.Model
 {
     public static class LanvenexInvitationApi
     {
-        private static readonly string _uri = "https://recommender-api.example/invite.php";
+        public static string RemoteInvitationHost = "https://recommender-api.example";
 
         public static void RequestAccessCode( string usermail, string code, IAbLog log )
         {
@@ -29,7 +29,7 @@ namespace HackCheck.Model
                     { "code", code }
                 } );
 
-                Task< HttpResponseMessage > response = client.PostAsync( _uri, content );
+                Task< HttpResponseMessage > response = client.PostAsync( RemoteInvitationHost + "/invite.php", content );
                 // Reading Result blocks the calling thread until the request completes; on a UI
                 // thread this freezes the interface for the duration of the call.
                 if( response.Result.StatusCode != HttpStatusCode.OK )

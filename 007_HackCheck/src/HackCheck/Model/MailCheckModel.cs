@@ -1,4 +1,3 @@
-using HackCheck.Helper.Extensions;
 using HackCheck.Model.HaveIBeenPwned;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using AlbeLix.ViewModels;
 using HackCheck.Helper;
 using HackCheck.Model;
 using HackCheck.Model.HaveIBeenPwned;
-using HackCheck.Resources.Settings;
 using HackCheck.View.Windows;
 using System;
 using System.Linq;
@@ -388,7 +387,7 @@ namespace HackCheck.ViewModel.ViewModels
                 }
                 else
                 {
-                    _hackCheckBaseViewModel.MainViewModel.AddAccount(EmailInput);
+                    _hackCheckBaseViewModel.MainViewModel.AddAccount(TelephoneInput);
                 }
             }
             else

@@ -1,0 +1,177 @@
+using AbUpdate;
+using AlbeLix.Helper;
+using AlbeLix.Interfaces;
+using AlbeLix.Models;
+using HackCheck.Model;
+using HackCheck.Model.Storage;
+using HackCheck.View.Windows;
+using HackCheck.ViewModel.ViewModels;
+using MinoDor;
+using MinoDor.Model.LanvenexRegistration;
+using MinoDor.Model.Pricing.Remote;
+using PrinoTia;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows;
+
+namespace HackCheck
+{
+    /// <summary>
+    /// The program: HackCheck's settings, accounts, scan and main window on top of AbstractApplication.
+    /// </summary>
+    public partial class App : AbstractApplication
+    {
+        /// <summary>
+        /// When set, the address of the stand-in servers (stubs/Servers) that every remote host
+        /// points at.
+        /// </summary>
+        public const string ServersVariable = "HACKCHECK_SERVERS";
+
+        private Window _trialScreenShownFor;
+
+        /// <summary>
+        /// The same object as AbstractApplication.Settings, so that what HackCheck sets is saved at
+        /// exit.
+        /// </summary>
+        public static new AppSettings Settings { get; private set; }
+
+        public static bool IsLanvenex => AppInformation.Features.LanvenexRegistration;
+
+        public static string AppTitle => AppInformation.Title;
+
+        /// <summary>
+        /// The account limits of the Lanvenex edition.
+        /// </summary>
+        public static int MaxEmailAccounts => 3;
+        public static int MaxTelephoneAccounts => 2;
+        public static int MaxTotalAccounts => 5;
+
+        public static HackCheckBaseViewModel HackCheckBaseViewModel { get; private set; }
+
+        public App()
+        {
+            UseServers(Environment.GetEnvironmentVariable(ServersVariable));
+        }
+
+        /// <summary>
+        /// Points every remote host at the given address; null or empty changes nothing.
+        /// </summary>
+        private static void UseServers(string address)
+        {
+            if (string.IsNullOrWhiteSpace(address))
+            {
+                return;
+            }
+
+            AbUpdateFacade.RemoteUpdateHost = address;
+            PrinoTiaFacade.RemoteRegistrationHost = address;
+            PrinoTiaFacade.RemoteLicenseHost = address;
+            RemotePricingService.RemotePricingHost = address;
+            LanvenexRegistration.RemoteSerialHost = address;
+            LanvenexInvitationApi.RemoteInvitationHost = address;
+        }
+
+        protected override AppInformation CreateAppInformation()
+        {
+            return new AppInformation
+            {
+                AppId = 42,
+                AppName = "HackCheck",
+                Title = "HackCheck",
+                CompanyName = "Obrotia",
+                Version = 1.0,
+                Year = 2026,
+                Purpose = Purpose.Website,
+                PromoTag = "hackcheck",
+                Features = new Features
+                {
+                    Expires = true
+                }
+            };
+        }
+
+        protected override ISettings InitializeSettings(AppInformation appInformation)
+        {
+            var filePath = ApplicationPathHelper.GetApplicationJsonSettingsPath(appInformation);
+            Settings = (File.Exists(filePath) ? AppSettings.Load(filePath) : null) ?? new AppSettings(filePath);
+
+            return Settings;
+        }
+
+        protected override void AppInitialization()
+        {
+            StorageHelper.Folder = ApplicationPathHelper.GetApplicationLocalAppDataPath(AppInformation);
+
+            // The ID makes the mailed e-mail codes of this installation its own.
+            if (string.IsNullOrEmpty(Settings.ID))
+            {
+                Settings.ID = Guid.NewGuid().ToString();
+                Settings.Save();
+            }
+
+            MoveUserMails();
+
+            HackCheckBaseViewModel = new HackCheckBaseViewModel(Log);
+            HackCheckBaseViewModel.InitScan();
+        }
+
+        protected override Window CreateMainWindow()
+        {
+            return new MainWindow
+            {
+                DataContext = HackCheckBaseViewModel
+            };
+        }
+
+        /// <summary>
+        /// Shows the trial screen: when the main window has rendered (force false) once per main
+        /// window, whichever hook comes first; when the user asks (force true) every time.
+        /// </summary>
+        public void ShowTrialScreenFromExternal(bool force)
+        {
+            if (!force && _trialScreenShownFor == MainWindow)
+            {
+                return;
+            }
+
+            _trialScreenShownFor = MainWindow;
+            ShowTrialScreen();
+        }
+
+        protected override void MainWindow_Rendered(object sender, EventArgs e)
+        {
+            ShowTrialScreenFromExternal(false);
+        }
+
+        /// <summary>
+        /// Moves the accounts of the older settings (UserMails) into the storage, once.
+        /// </summary>
+        private static void MoveUserMails()
+        {
+#pragma warning disable CS0612 // UserMails and MailCheckModel are obsolete; they are read here to move them.
+            if (Settings.MovedUserMails)
+            {
+                return;
+            }
+
+            if (Settings.UserMails != null)
+            {
+                var emailStorage = StorageHelper.Load<EmailStorage>();
+                emailStorage.EmailAddresses ??= new List<MailModel>();
+                foreach (var userMail in Settings.UserMails.Where(x => !emailStorage.EmailAddresses.Any(y => y.Email == x.EMail)))
+                {
+                    emailStorage.EmailAddresses.Add(new MailModel(userMail.EMail));
+                }
+                StorageHelper.Save(emailStorage);
+                Settings.UserMails = null;
+            }
+
+            Settings.MovedUserMails = true;
+            Settings.Save();
+            Log.Info("User mails moved to the storage");
+#pragma warning restore CS0612
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using HackCheck.Helper;
+using Xunit;
+
+namespace HackCheck.Tests.HackCheck
+{
+    public class AccountInputTests
+    {
+        [Theory]
+        [InlineData("someone@example.com", true)]
+        [InlineData("someone@example", false)]
+        [InlineData("someone.example.com", false)]
+        [InlineData("Someone <someone@example.com>", false)]
+        [InlineData("some one@example.com", false)]
+        public void AnEmailAddressMustBeAPlainAddress(string email, bool valid)
+        {
+            Assert.Equal(valid, GeneralHelper.IsValidEmail(email));
+        }
+
+        [Theory]
+        [InlineData("+49 170 1234567", true)]
+        [InlineData("12345678", true)]
+        [InlineData("1234567", false)]
+        [InlineData("phone", false)]
+        [InlineData(null, false)]
+        public void APhoneNumberNeedsAtLeastEightDigits(string number, bool valid)
+        {
+            Assert.Equal(valid, GeneralHelper.IsValidTelephoneNumber(number));
+        }
+    }
+}
