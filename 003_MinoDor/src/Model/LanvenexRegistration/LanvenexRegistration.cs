@@ -26,7 +26,8 @@ namespace MinoDor.Model.LanvenexRegistration
         public static string RemoteSerialHost = "https://serials.lanvenex.example/v1";
 
         /// <summary>
-        /// Shows the serial window until a serial is accepted, unless one was accepted before.
+        /// Shows the serial window until a serial is accepted, unless the service still accepts the
+        /// one accepted before.
         /// Returns whether the program may run.
         /// </summary>
         public static bool CheckLanvenexRegistration(AppInformation appInformation, string email, IAbLog log)
@@ -36,7 +37,20 @@ namespace MinoDor.Model.LanvenexRegistration
             var serialFile = Path.Combine(ApplicationPathHelper.GetApplicationLocalAppDataPath(appInformation), SerialFileName);
             if (File.Exists(serialFile) && !string.IsNullOrWhiteSpace(File.ReadAllText(serialFile)))
             {
-                return true;
+                // The remembered serial is asked for again, so that only a serial that the service
+                // still accepts lets the program run.
+                try
+                {
+                    var serial = File.ReadAllText(serialFile).Trim();
+                    if (Task.Run(() => SerialOnlineCheck(appInformation.AppName, serial, email)).GetAwaiter().GetResult())
+                    {
+                        return true;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log?.Error("Error while checking the remembered Lanvenex serial", ex);
+                }
             }
 
             var window = new LanvenexRegistrationWindow(appInformation.AppName, email ?? string.Empty, log)
