@@ -1,4 +1,3 @@
-using AccountAlarm.Common.Model.Lanvenex.InviteUser;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using AccountAlarm.Common.Model.Translation;
+using HackCheck.Model.Translation;
 using System.Security.Authentication;
 using Newtonsoft.Json;
 using System.Collections.Generic;
@@ -12,7 +12,8 @@ namespace AccountAlarm.TranslationApi
     public class TranslationApiAccess
     {
         private static TranslationApiAccess instance;
-        private string uri = "https://translations.example/translate?access_token=YOUR_ACCESS_TOKEN";
+        public static string RemoteTranslationHost = "https://translations.example";
+        private string uri => RemoteTranslationHost + "/translate?access_token=YOUR_ACCESS_TOKEN";
         private TranslationApiAccess()
         {
         }

@@ -14,6 +14,8 @@ namespace Servers
             UpdateService.Map(app);
             RegistrationService.Map(app);
             LicenseService.Map(app);
+            BreachService.Map(app);
+            TranslationService.Map(app);
 
             return app;
         }

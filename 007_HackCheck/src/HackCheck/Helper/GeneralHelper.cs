@@ -1,3 +1,4 @@
+using AccountAlarm.TranslationApi;
 using AlbeLix.Extensions.System.Threading.Tasks;
 using AbLog.Commons.Interfaces;
 using HackCheck.Model;
@@ -230,7 +231,7 @@ namespace HackCheck.Helper
             {
                 for (int i = 0; i < breaches.Count; i++)
                 {
-                    var translation = await TranslationApiAccess.GetTranslation(GeneralHelper.StripHtml(breaches[i].Description), log);
+                    var translation = await TranslationApiAccess.Instance.GetTranslation(GeneralHelper.StripHtml(breaches[i].Description));
                     log?.Info($"Got the translation for {mailViewModel.Email}({i})");
                     if (mailViewModel.Breaches.Count > 0)
                     {

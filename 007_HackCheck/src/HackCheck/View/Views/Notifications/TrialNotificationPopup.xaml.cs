@@ -1,0 +1,29 @@
+using System;
+using System.Windows.Controls;
+using AbNotification.Interface;
+using HackCheck.ViewModel.ViewModels.Notifications;
+
+namespace HackCheck.View.Views.Notifications
+{
+    /// <summary>
+    /// The notification of the trial days left, shown when the program starts minimized.
+    /// </summary>
+    public partial class TrialNotificationPopup : ICustomNotification
+    {
+        internal TrialNotificationPopup( TrialNotificationViewModel viewModel )
+        {
+            InitializeComponent();
+            DataContext = viewModel;
+        }
+
+        /// <summary>
+        /// Returns the user control which is the content of this view. [Read only]
+        /// </summary>
+        public UserControl UserControl => this;
+
+        /// <summary>
+        /// Occurs if the view wants to be closed.
+        /// </summary>
+        public event EventHandler Close;
+    }
+}

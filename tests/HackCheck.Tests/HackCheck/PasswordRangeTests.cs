@@ -1,0 +1,29 @@
+using HackCheck.Helper;
+using HackCheck.Model.HaveIBeenPwned;
+using System.Linq;
+using Xunit;
+
+namespace HackCheck.Tests.HackCheck
+{
+    /// <summary>
+    /// The password check's range query, as the check popup makes it, against the breach database's
+    /// stand-in (its list holds "password" three times).
+    /// </summary>
+    public class PasswordRangeTests : IClassFixture<RunningStubServer>
+    {
+        public PasswordRangeTests(RunningStubServer server)
+        {
+            HaveIBeenPwnedApi.RemoteBreachHost = server.Address;
+        }
+
+        [Fact]
+        public void RangeHoldsTheSuffixOfALeakedPasswordAndNotOfAnother()
+        {
+            var leaked = GeneralHelper.GetPasswordHash("password");
+            var other = GeneralHelper.GetPasswordHash("never leaked 4711");
+
+            Assert.Contains(leaked.Substring(5) + ":3", HaveIBeenPwnedApi.GetPasswordsForHash(leaked.Substring(0, 5)));
+            Assert.DoesNotContain(HaveIBeenPwnedApi.GetPasswordsForHash(other.Substring(0, 5)), line => line.StartsWith(other.Substring(5)));
+        }
+    }
+}
