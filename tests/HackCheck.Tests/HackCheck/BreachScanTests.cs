@@ -12,28 +12,44 @@ using Xunit;
 namespace HackCheck.Tests.HackCheck
 {
     /// <summary>
-    /// The scan of one account as the scanner makes it, against the stand-ins of the breach database
-    /// (jane.doe@mail.example is in two breaches) and of the translation service.
+    /// The scan of an account as the scanner makes it, against the stand-ins of the breach database
+    /// (jane.doe@mail.example is in the breaches of shop.example and forum.example) and of the
+    /// translation service, with the storage in a temporary folder.
     /// </summary>
-    public class BreachScanTests : IClassFixture<RunningStubServer>
+    public sealed class BreachScanTests : IClassFixture<RunningStubServer>, IDisposable
     {
+        private readonly TempFolder _folder = new TempFolder();
+        private readonly MainViewModel _mainViewModel;
+        private readonly Scanner _scanner;
+
         public BreachScanTests(RunningStubServer server)
         {
             HaveIBeenPwnedApi.RemoteBreachHost = server.Address;
             TranslationApiAccess.RemoteTranslationHost = server.Address;
+            StorageHelper.Folder = _folder.Path;
+            _mainViewModel = new MainViewModel(new TestLog(), null);
+            _scanner = new Scanner(new TestLog(), _mainViewModel, false);
+        }
+
+        public void Dispose() => _folder.Dispose();
+
+        private MailViewModel AddAccount(string emailOrPhone)
+        {
+            _mainViewModel.AddAccount(emailOrPhone);
+            return _mainViewModel.AccountsToCheck.Last();
         }
 
         [Fact]
-        public async Task AccountWithBreachesGetsThemKeptAndTranslated()
+        public async Task AccountWithBreachesGetsThemShownKeptAndTranslated()
         {
-            var account = new MailViewModel { Email = "jane.doe@mail.example" };
-            var scanner = new Scanner(new TestLog(), new MainViewModel(), false);
+            var account = AddAccount("jane.doe@mail.example");
 
-            var newBreaches = await scanner.ScanAccount(account);
+            var newBreaches = await _scanner.ScanAccount(account);
 
-            Assert.Equal(new[] { "ForumExample", "ShopExample" }, newBreaches.Select(b => b.Name).OrderBy(n => n));
             Assert.Equal(new[] { "forum.example", "shop.example" }, account.Breaches.Select(b => b.Domain).OrderBy(d => d));
-            Assert.Empty(await scanner.ScanAccount(account));
+            Assert.Equal(new[] { "ForumExample", "ShopExample" }, newBreaches.Select(b => b.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "ForumExample", "ShopExample" }, StorageHelper.Load<BreachStorage>().Breaches.Select(b => b.Name).OrderBy(n => n));
+            Assert.Empty(await _scanner.ScanAccount(account));
 
             var shop = account.Breaches.Single(b => b.Domain == "shop.example");
             for (var i = 0; i < 50 && shop.TranslatedDescription == null; i++)
@@ -42,12 +58,43 @@ namespace HackCheck.Tests.HackCheck
         }
 
         [Fact]
+        public async Task PhoneAccountIsAskedForByItsDigits()
+        {
+            var account = AddAccount("+49 151 12345678");
+
+            await _scanner.ScanAccount(account);
+
+            Assert.Equal("telecom.example", account.Breaches.Single().Domain);
+        }
+
+        [Fact]
         public async Task AccountWithoutBreachesStaysClean()
         {
-            var account = new MailViewModel { Email = "clean@mail.example" };
+            var account = AddAccount("clean@mail.example");
 
-            Assert.Empty(await new Scanner(new TestLog(), new MainViewModel(), false).ScanAccount(account));
+            Assert.Empty(await _scanner.ScanAccount(account));
             Assert.Empty(account.Breaches);
+            Assert.Empty(StorageHelper.Load<BreachStorage>().Breaches);
+        }
+
+        [Fact]
+        public async Task IgnoredAndResolvedStatesAreCarriedToTheNextScan()
+        {
+            var account = AddAccount("jane.doe@mail.example");
+            await _scanner.ScanAccount(account);
+            account.SetIgnored(account.Breaches.Single(b => b.Domain == "shop.example"), true);
+            account.SetResolved(account.Breaches.Single(b => b.Domain == "forum.example"), true);
+            _mainViewModel.SaveAccounts();
+
+            var reloaded = new MainViewModel(new TestLog(), null).AccountsToCheck.Single();
+            await _scanner.ScanAccount(reloaded);
+
+            var shop = reloaded.Breaches.Single(b => b.Domain == "shop.example");
+            var forum = reloaded.Breaches.Single(b => b.Domain == "forum.example");
+            Assert.True(shop.IgnoreBreach);
+            Assert.False(shop.ResolveBreach);
+            Assert.False(forum.IgnoreBreach);
+            Assert.True(forum.ResolveBreach);
         }
     }
 }

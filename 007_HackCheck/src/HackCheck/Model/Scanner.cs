@@ -120,8 +120,8 @@ namespace HackCheck.Model
 
         /// <summary>
         /// Asks the breach database for the breaches of the account, keeps them in the breach
-        /// storage and shows them in the account's view model. Returns the breaches that were not
-        /// kept for the account before.
+        /// storage and shows them in the account's view model. Returns the breaches that the
+        /// storage did not hold before.
         /// </summary>
         public async Task<List<HaveIBeenPwnedDtoV2>> ScanAccount(MailViewModel mailViewModel)
         {
@@ -132,16 +132,24 @@ namespace HackCheck.Model
             List<HaveIBeenPwnedDtoV2> newBreaches;
             lock (_storageLock)
             {
-                var storage = StorageHelper.LoadBreachStorage(mailViewModel.Email);
+                // The storage keeps every breach found for any account; one it doesn't hold is new.
+                var storage = StorageHelper.Load<BreachStorage>();
                 newBreaches = breaches.Where(breach => storage.Breaches.All(kept => kept.Name != breach.Name)).ToList();
-                storage.Breaches = breaches;
-                StorageHelper.SaveBreachStorage(mailViewModel.Email, storage);
+                storage.Breaches.AddRange(newBreaches);
+                StorageHelper.Save(storage);
             }
 
-            var breachViewModels = breaches.Select(breach => new BreachViewModel(breach)).ToList();
+            var breachViewModels = breaches.Select(breach => new BreachViewModel
+            {
+                Title = breach.Title,
+                Domain = breach.Domain,
+                BreachDate = breach.BreachDate,
+                Description = breach.Description,
+                DataClasses = breach.DataClasses
+            }).ToList();
             GeneralHelper.TransferIgnoreValues(breachViewModels, mailViewModel);
             GeneralHelper.TransferResolvedValues(breachViewModels, mailViewModel);
-            mailViewModel.SetBreaches(breachViewModels);
+            mailViewModel.Breaches = breachViewModels;
             GeneralHelper.TranslateBreaches(_log, breachViewModels, mailViewModel);
             return newBreaches;
         }
@@ -168,7 +176,7 @@ namespace HackCheck.Model
 
             lock (_storageLock)
             {
-                StorageHelper.SaveGlobalStorage(new GlobalStorage
+                StorageHelper.Save(new GlobalStorage
                 {
                     LastGlobalBreaches = breaches,
                     LastBreachDate = newest.BreachDate,
