@@ -25,12 +25,12 @@ namespace Servers
 
         public static void Map(WebApplication app)
         {
-            // The breaches that list the account (an e-mail address, or a phone number compared by
-            // its digits); 404 when there are none.
+            // The breaches that list the account (an e-mail address, or a phone number as
+            // [country code][number], digits only); 404 when there are none.
             app.MapGet("/breachedaccount/{account}", (string account) =>
             {
                 var breaches = LoadBreaches()
-                    .Where(b => b["Accounts"].AsArray().Any(a => IsSameAccount(a.GetValue<string>(), account)))
+                    .Where(b => b["Accounts"].AsArray().Any(a => string.Equals(a.GetValue<string>(), account, StringComparison.OrdinalIgnoreCase)))
                     .Select(WithoutAccounts)
                     .ToList();
 
@@ -63,15 +63,6 @@ namespace Servers
         {
             var json = JsonNode.Parse(File.ReadAllText(Path.Combine(DataFolder, "breaches.json")));
             return json["breaches"].AsArray().ToList();
-        }
-
-        private static bool IsSameAccount(string listed, string asked)
-        {
-            if (listed.Contains('@') || asked.Contains('@'))
-                return string.Equals(listed, asked.Trim(), StringComparison.OrdinalIgnoreCase);
-
-            var digits = Regex.Replace(asked, "[^0-9]", string.Empty);
-            return digits.Length > 0 && listed == digits;
         }
 
         private static JsonNode WithoutAccounts(JsonNode breach)

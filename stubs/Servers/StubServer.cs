@@ -14,6 +14,9 @@ namespace Servers
             UpdateService.Map(app);
             RegistrationService.Map(app);
             LicenseService.Map(app);
+            PricingService.Map(app);
+            LanvenexService.Map(app);
+            InvitationService.Map(app);
             BreachService.Map(app);
             TranslationService.Map(app);
 

@@ -14,8 +14,10 @@ namespace HackCheck.Tests.HackCheck
     /// <summary>
     /// The scan of an account as the scanner makes it, against the stand-ins of the breach database
     /// (jane.doe@mail.example is in the breaches of shop.example and forum.example) and of the
-    /// translation service, with the storage in a temporary folder.
+    /// translation service, with the storage in a temporary folder. The classes of its collection set
+    /// the program's statics (storage folder, hosts), so they run one after the other.
     /// </summary>
+    [Collection("HackCheck statics")]
     public sealed class BreachScanTests : IClassFixture<RunningStubServer>, IDisposable
     {
         private readonly TempFolder _folder = new TempFolder();

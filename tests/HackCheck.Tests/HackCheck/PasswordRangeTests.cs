@@ -9,6 +9,7 @@ namespace HackCheck.Tests.HackCheck
     /// The password check's range query, as the check popup makes it, against the breach database's
     /// stand-in (its list holds "password" three times).
     /// </summary>
+    [Collection("HackCheck statics")]
     public class PasswordRangeTests : IClassFixture<RunningStubServer>
     {
         public PasswordRangeTests(RunningStubServer server)
