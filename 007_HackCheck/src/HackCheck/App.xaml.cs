@@ -1,8 +1,8 @@
 using AbUpdate;
-using H.NotifyIcon;
 using AlbeLix.Helper;
 using AlbeLix.Interfaces;
 using AlbeLix.Models;
+using H.NotifyIcon;
 using HackCheck.Model;
 using HackCheck.Model.HaveIBeenPwned;
 using HackCheck.Model.Storage;
@@ -133,7 +133,7 @@ namespace HackCheck
             _trayIcon = new TaskbarIcon
             {
                 ToolTipText = AppTitle,
-                IconSource = new GeneratedIconSource(),
+                IconSource = new GeneratedIconSource { Background = System.Windows.Media.Brushes.SlateGray },
                 TrayPopup = new TrayPopup(new TrayPopupViewModel())
             };
             _trayIcon.ForceCreate(false);
