@@ -9,6 +9,7 @@ using Xunit;
 namespace HackCheck.Tests.HackCheck
 {
     // MainViewModel runs here without HackCheckBaseViewModel, which needs the WPF application.
+    [Collection("HackCheck statics")]
     public class AccountStorageTests
     {
         [Fact]

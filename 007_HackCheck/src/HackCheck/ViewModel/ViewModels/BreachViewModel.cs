@@ -1,5 +1,6 @@
 using AlbeLix.ViewModels;
 using HackCheck.Helper;
+using HackCheck.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +16,7 @@ namespace HackCheck.ViewModel.ViewModels
         private bool _ignoreBreach;
         private bool _resolveBreach;
         private string _translatedDescription;
+        private List<DataCategoryViewModel> _dataCategories;
 
         public string Title { get; set; }
 
@@ -33,7 +35,15 @@ namespace HackCheck.ViewModel.ViewModels
             set => SetProperty(ref _translatedDescription, value);
         }
 
-        public IEnumerable<DataCategoryViewModel> DataCategories { get; set; } = Enumerable.Empty<DataCategoryViewModel>();
+        /// <summary>
+        /// The breach database's names of the exposed data.
+        /// </summary>
+        public List<string> DataClasses { get; set; } = new List<string>();
+
+        /// <summary>
+        /// The data classes grouped by category; made when first read.
+        /// </summary>
+        public IEnumerable<DataCategoryViewModel> DataCategories => _dataCategories ??= DataCategoryHelper.RetrieveDataCategories(DataClasses).ToList();
 
         public bool IgnoreBreach
         {
