@@ -137,6 +137,7 @@ namespace HackCheck
                 TrayPopup = new TrayPopup(new TrayPopupViewModel())
             };
             _trayIcon.ForceCreate(false);
+            Exit += (sender, e) => _trayIcon.Dispose();
         }
 
         protected override Window CreateMainWindow()
