@@ -75,6 +75,7 @@ namespace HackCheck.Printing
 
             // Opened for read and write so that the writer can create the package; an existing
             // file at that path is written over.
+            File.Delete(fileName);
             using (var xpsDocument = new XpsDocument(fileName, FileAccess.ReadWrite))
             {
                 PackageProperties packageProperties = xpsDocument.CoreDocumentProperties;

@@ -102,7 +102,8 @@ namespace HackCheck.View.Controls
                     FrameworkPropertyMetadataOptions.AffectsRender));
 
         /// <summary>
-        /// Returned by the computed background and border brushes on the side matching
+        /// Returned by the computed background brushes (and UserPreferredBorderBrush by the border
+        /// brushes) on the side matching
         /// PreferredValue while IsUserPreferredValue is true. It has no callback, so changing it
         /// later does not refresh those brushes until ReloadColors runs for another reason.
         /// </summary>
@@ -396,7 +397,7 @@ namespace HackCheck.View.Controls
 
         public Brush UncheckedForegroundBrush
         {
-            get => Inverted ? _uncheckedForegroundBrush : _checkedForegroundBrush;
+            get => Inverted ? _checkedForegroundBrush : _uncheckedForegroundBrush;
             set { _uncheckedForegroundBrush = value; OnPropertyChanged(); }
         }
 
@@ -432,7 +433,7 @@ namespace HackCheck.View.Controls
             get
             {
                 if (!PreferredValue && IsUserPreferredValue)
-                    return UserPreferredBackground;
+                    return UserPreferredBorderBrush;
                 return (!Inverted && !PreferredValue) ? _checkedBorderBrush : _uncheckedBorderBrush;
             }
             set { _uncheckedBorderBrush = value; OnPropertyChanged(); }
@@ -470,7 +471,7 @@ namespace HackCheck.View.Controls
             get
             {
                 if (PreferredValue && IsUserPreferredValue)
-                    return UserPreferredBackground;
+                    return UserPreferredBorderBrush;
                 return (!Inverted && PreferredValue) ? _checkedBorderBrush : _uncheckedBorderBrush;
             }
             set { _checkedBorderBrush = value; OnPropertyChanged(); }

@@ -1,6 +1,10 @@
 using AbLog.Commons.Interfaces;
 using AlbeLix.Commands;
 using AlbeLix.ViewModels;
+using HackCheck.Printing;
+using Microsoft.Win32;
+using System;
+using System.Linq;
 using System.Windows.Input;
 
 namespace HackCheck.ViewModel.ViewModels
@@ -33,6 +37,16 @@ namespace HackCheck.ViewModel.ViewModels
 
         public ICommand ShowOverviewCommand { get; }
 
+        /// <summary>
+        /// Export and print take the account's breaches as a report; a report without breaches has
+        /// no page, so they need at least one.
+        /// </summary>
+        public ICommand ExportToXpsCommand { get; }
+
+        public ICommand ExportToPdfCommand { get; }
+
+        public ICommand PrintCommand { get; }
+
         public AccountDetailsViewModel(IAbLog log, HackCheckBaseViewModel hackCheckBaseViewModel)
         {
             _log = log;
@@ -41,11 +55,28 @@ namespace HackCheck.ViewModel.ViewModels
             IgnoreBreachCommand = new RelayCommand(x => IgnoreBreach((BreachViewModel)x));
             ResolveBreachCommand = new RelayCommand(x => ResolveBreach((BreachViewModel)x));
             ShowOverviewCommand = new RelayCommand(x => _hackCheckBaseViewModel.ShowOverview());
+            ExportToXpsCommand = new RelayCommand(x => ExportReport("XPS (*.xps)|*.xps", ".xps", file => ReportManager.ExportBreachesToXps(Account, file)), x => HasBreaches());
+            ExportToPdfCommand = new RelayCommand(x => ExportReport("PDF (*.pdf)|*.pdf", ".pdf", file => ReportManager.ExportBreachesToPdf(Account, file)), x => HasBreaches());
+            PrintCommand = new RelayCommand(x => ReportManager.PrintBreaches(Account), x => HasBreaches());
         }
 
         public void SetAccount(MailViewModel account)
         {
             Account = account;
+        }
+
+        private bool HasBreaches() => Account != null && Account.Breaches.Any();
+
+        /// <summary>
+        /// Asks where to save the report and writes it there with export.
+        /// </summary>
+        private void ExportReport(string filter, string extension, Func<string, string> export)
+        {
+            var dialog = new SaveFileDialog { Filter = filter, DefaultExt = extension, FileName = Account.Email + extension };
+            if (dialog.ShowDialog() == true)
+            {
+                _log?.Info($"Report saved to {export(dialog.FileName)}");
+            }
         }
 
         private void IgnoreBreach(BreachViewModel breach)
