@@ -12,7 +12,8 @@ namespace AccountAlarm.TranslationApi
     public class TranslationApiAccess
     {
         private static TranslationApiAccess instance;
-        private string uri = "https://translations.example/translate?access_token=YOUR_ACCESS_TOKEN";
+        public static string RemoteTranslationHost = "https://translations.example";
+        private string uri => RemoteTranslationHost + "/translate?access_token=YOUR_ACCESS_TOKEN";
         private TranslationApiAccess()
         {
         }

@@ -17,6 +17,8 @@ namespace Servers
             PricingService.Map(app);
             LanvenexService.Map(app);
             InvitationService.Map(app);
+            BreachService.Map(app);
+            TranslationService.Map(app);
 
             return app;
         }

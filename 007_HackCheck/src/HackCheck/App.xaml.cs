@@ -2,10 +2,14 @@ using AbUpdate;
 using AlbeLix.Helper;
 using AlbeLix.Interfaces;
 using AlbeLix.Models;
+using H.NotifyIcon;
 using HackCheck.Model;
+using HackCheck.Model.HaveIBeenPwned;
 using HackCheck.Model.Storage;
+using HackCheck.View.Views.Notifications;
 using HackCheck.View.Windows;
 using HackCheck.ViewModel.ViewModels;
+using HackCheck.ViewModel.ViewModels.Notifications;
 using MinoDor;
 using MinoDor.Model.LanvenexRegistration;
 using MinoDor.Model.Pricing.Remote;
@@ -30,6 +34,7 @@ namespace HackCheck
         public const string ServersVariable = "HACKCHECK_SERVERS";
 
         private Window _trialScreenShownFor;
+        private TaskbarIcon _trayIcon;
 
         /// <summary>
         /// The same object as AbstractApplication.Settings, so that what HackCheck sets is saved at
@@ -71,6 +76,8 @@ namespace HackCheck
             RemotePricingService.RemotePricingHost = address;
             LanvenexRegistration.RemoteSerialHost = address;
             LanvenexInvitationApi.RemoteInvitationHost = address;
+            HaveIBeenPwnedApi.RemoteBreachHost = address;
+            AccountAlarm.TranslationApi.TranslationApiAccess.RemoteTranslationHost = address;
         }
 
         protected override AppInformation CreateAppInformation()
@@ -115,6 +122,21 @@ namespace HackCheck
 
             HackCheckBaseViewModel = new HackCheckBaseViewModel(Log);
             HackCheckBaseViewModel.InitScan();
+            ShowTrayIcon();
+        }
+
+        /// <summary>
+        /// The tray icon (a blank placeholder); its popup brings the hidden main window back.
+        /// </summary>
+        private void ShowTrayIcon()
+        {
+            _trayIcon = new TaskbarIcon
+            {
+                ToolTipText = AppTitle,
+                IconSource = new GeneratedIconSource { Background = System.Windows.Media.Brushes.SlateGray },
+                TrayPopup = new TrayPopup(new TrayPopupViewModel())
+            };
+            _trayIcon.ForceCreate(false);
         }
 
         protected override Window CreateMainWindow()
@@ -137,7 +159,29 @@ namespace HackCheck
             }
 
             _trialScreenShownFor = MainWindow;
+            // Started minimized, a running trial is told by a notification, as MinoDor does for the
+            // licence; its button asks for the screen (force).
+            if (!force && MinimizedMode && ShowTrialNotification())
+            {
+                return;
+            }
             ShowTrialScreen();
+        }
+
+        /// <summary>
+        /// Shows the days left of a running trial as a notification; false when the program does
+        /// not expire or its trial has run out (the trial screen then decides).
+        /// </summary>
+        private bool ShowTrialNotification()
+        {
+            var p = AppInformation.Features.Expires ? GetTrialScreenParameter() : null;
+            if (p == null || p.DaysLeft <= 0)
+            {
+                return false;
+            }
+
+            NotificationManager.AddNotification(new TrialNotificationPopup(new TrialNotificationViewModel(p.DaysLeft)));
+            return true;
         }
 
         protected override void MainWindow_Rendered(object sender, EventArgs e)
