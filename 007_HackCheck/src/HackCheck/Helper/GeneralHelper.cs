@@ -267,7 +267,7 @@ namespace HackCheck.Helper
                     // the same object.
                     breaches[i].TranslatedDescription = translation;
                 }
-            }).LogExceptions(log);
+            }).Unwrap().LogExceptions(log);
         }
     }
 }

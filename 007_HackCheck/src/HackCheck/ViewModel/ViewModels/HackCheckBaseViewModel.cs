@@ -113,7 +113,7 @@ namespace HackCheck.ViewModel.ViewModels
             Task.Factory.StartNew(async () =>
             {
                 await _scanner.StartScanning();
-            }).LogExceptions(_log);
+            }).Unwrap().LogExceptions(_log);
         }
 
         public void PerformOneTimeScan()
@@ -121,7 +121,7 @@ namespace HackCheck.ViewModel.ViewModels
             Task.Factory.StartNew(async () =>
             {
                 await _scanner.StartOneTimeScan();
-            }).LogExceptions(_log);
+            }).Unwrap().LogExceptions(_log);
         }
 
         public void InitScanForAccount(MailViewModel mailViewModel)
@@ -130,7 +130,7 @@ namespace HackCheck.ViewModel.ViewModels
             {
                 // The third argument is true for both per-account starts, continuous and one-time.
                 await _scanner.InitializeScanLoopForAccount(_log, mailViewModel, true);
-            }).LogExceptions(_log);
+            }).Unwrap().LogExceptions(_log);
         }
 
         public void PerformOneTimeScanForAccount(MailViewModel mailViewModel)
@@ -138,7 +138,7 @@ namespace HackCheck.ViewModel.ViewModels
             Task.Factory.StartNew(async () =>
             {
                 await _scanner.InitializeOneTimeScanForAccount(_log, mailViewModel, true);
-            }).LogExceptions(_log);
+            }).Unwrap().LogExceptions(_log);
         }
 
         public void CancelTaskByAccount(MailViewModel mailViewModel)
