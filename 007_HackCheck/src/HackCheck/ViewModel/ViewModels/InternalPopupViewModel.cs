@@ -277,11 +277,11 @@ namespace HackCheck.ViewModel.ViewModels
         {
             ShowCreateAccountPopup = false;
 
-            if (!string.IsNullOrWhiteSpace(EmailInput))
+            if (CurrentAccountType == AccountType.Email || CurrentAccountType == null && GeneralHelper.IsValidEmail(EmailInput))
             {
                 CurrentAccountType = AccountType.Email;
             }
-            else if (!string.IsNullOrWhiteSpace(TelephoneInput))
+            else if (CurrentAccountType == AccountType.Telephone || !string.IsNullOrWhiteSpace(TelephoneInput))
             {
                 CurrentAccountType = AccountType.Telephone;
             }
