@@ -97,6 +97,8 @@ namespace HackCheck.Tests.HackCheck
             Assert.False(shop.ResolveBreach);
             Assert.False(forum.IgnoreBreach);
             Assert.True(forum.ResolveBreach);
+            // The stored hash is the same in every run, not only in this process.
+            Assert.Equal(new[] { 610112394 }, reloaded.IgnoredBreaches);
         }
     }
 }

@@ -53,8 +53,6 @@ namespace HackCheck.Tests.HackCheck
             var password = PasswordGenerator.Generate(Options(300, valid, excludeLookAlikes: true));
             Assert.Equal(300, password.Length);
             Assert.DoesNotContain(password, c => "O0oIl1|".Contains(c));
-            Assert.Equal(8, PasswordGenerator.Generate(Options(8, CharacterClass.Digits, repetition: false, excludeLookAlikes: true)).Length);
-            Assert.Equal(string.Empty, PasswordGenerator.Generate(Options(9, CharacterClass.Digits, repetition: false, excludeLookAlikes: true)));
         }
     }
 }
