@@ -207,7 +207,10 @@ namespace HackCheck
                 emailStorage.EmailAddresses ??= new List<MailModel>();
                 foreach (var userMail in Settings.UserMails.Where(x => !emailStorage.EmailAddresses.Any(y => y.Email == x.EMail)))
                 {
-                    emailStorage.EmailAddresses.Add(new MailModel(userMail.EMail));
+                    var mailModel = new MailModel(userMail.EMail);
+                    // A breach ignored in the older settings stays ignored.
+                    userMail.Breaches?.Where(x => x.IgnoreEntry).ToList().ForEach(x => mailModel.AddBreachIgnore(new BreachViewModel { Title = x.Title, Domain = x.Domain }.GetHashCode()));
+                    emailStorage.EmailAddresses.Add(mailModel);
                 }
                 StorageHelper.Save(emailStorage);
                 Settings.UserMails = null;
