@@ -248,7 +248,7 @@ namespace HackCheck.Helper
                         //Take the values from the loaded breaches (Ignore status)
                         for (int j = 0; j < mailViewModel.Breaches.Count; j++)
                         {
-                            if (mailViewModel.Breaches[j].Domain == breaches[i].Domain)
+                            if (mailViewModel.Breaches[j].GetHashCode() == breaches[i].GetHashCode())
                             {
                                 //If there is a new breach, only the new ones are getting added to the recently cached ones shown in the UI
                                 if (mailViewModel.Breaches.Count == i)
