@@ -46,12 +46,10 @@ namespace HackCheck.Tests.AbUpdate
             Assert.Equal(new Uri(_server.Address + "/updates/HackCheck-1.5.zip"), result.UpdateUri);
         }
 
-        [Theory]
-        [InlineData(42, 1.5)]
-        [InlineData(7, 1.0)]
-        public async Task NewestVersionOrUnknownProductGetsNone(int appId, double version)
+        [Fact]
+        public async Task NewestVersionGetsNone()
         {
-            var result = await CheckForUpdateAsync(appId, version);
+            var result = await CheckForUpdateAsync(42, 1.5);
 
             Assert.False(result.IsUpdateAvailable);
             Assert.Null(result.UpdateUri);

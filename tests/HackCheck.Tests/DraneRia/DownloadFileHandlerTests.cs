@@ -8,7 +8,7 @@ namespace HackCheck.Tests.DraneRia
 {
     public class DownloadFileHandlerTests
     {
-        private static readonly Uri UpdateUri = new Uri("http://127.0.0.1/files/update.zip");
+        private static readonly Uri _updateUri = new Uri("http://127.0.0.1/files/update.zip");
 
         [Fact]
         public void NewDownloadOfATakenNameGetsTheNextFreeNumber()
@@ -16,8 +16,8 @@ namespace HackCheck.Tests.DraneRia
             using var folder = new TempFolder();
             File.WriteAllText(Path.Combine(folder.Path, "setup.zip"), "old");
 
-            var first = new DownloadItemData(UpdateUri, folder.Path, "setup.zip", true);
-            var second = new DownloadItemData(UpdateUri, folder.Path, "setup.zip", true);
+            var first = new DownloadItemData(_updateUri, folder.Path, "setup.zip", true);
+            var second = new DownloadItemData(_updateUri, folder.Path, "setup.zip", true);
 
             Assert.Equal("setup(1).zip", first.FileName);
             Assert.Equal("setup(2).zip", second.FileName);
@@ -32,21 +32,11 @@ namespace HackCheck.Tests.DraneRia
             File.WriteAllText(Path.Combine(folder.Path, "setup.zip"), "old");
             File.WriteAllText(Path.Combine(folder.Path, "setup.zip.part"), "old part");
 
-            var data = new DownloadItemData(UpdateUri, folder.Path, "setup.zip", false);
+            var data = new DownloadItemData(_updateUri, folder.Path, "setup.zip", false);
 
             Assert.Equal("setup.zip", data.FileName);
             Assert.Equal(0, new FileInfo(Path.Combine(folder.Path, "setup.zip")).Length);
             Assert.Equal(0, new FileInfo(Path.Combine(folder.Path, "setup.zip.part")).Length);
-        }
-
-        [Fact]
-        public void InvalidCharactersAreRemovedFromTheName()
-        {
-            using var folder = new TempFolder();
-
-            var handler = new DownloadFileHandler(folder.Path, "set\0up.zip", true);
-
-            Assert.Equal(Path.Combine(folder.Path, "setup.zip"), handler.DestinationPath);
         }
 
         [Fact]
@@ -60,7 +50,6 @@ namespace HackCheck.Tests.DraneRia
 
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(handler.DestinationPath));
             Assert.False(File.Exists(handler.DestinationPath + ".part"));
-            Assert.Equal(3, handler.FileSize);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace HackCheck.Tests.MinoDor
     /// </summary>
     public class RemotePricingTests : IClassFixture<RunningStubServer>
     {
-        private static readonly AppInformation HackCheck = new AppInformation { AppId = 42, AppName = "HackCheck", Title = "HackCheck", PromoTag = "hackcheck" };
+        private static readonly AppInformation _hackCheck = new AppInformation { AppId = 42, AppName = "HackCheck", Title = "HackCheck", PromoTag = "hackcheck" };
 
         public RemotePricingTests(RunningStubServer server)
         {
@@ -29,7 +29,7 @@ namespace HackCheck.Tests.MinoDor
         [Fact]
         public async Task ProductPriceIsReadyWithItsEuroPrice()
         {
-            var response = await RemotePricingService.Instance.GetPriceInformationAsync(HackCheck);
+            var response = await RemotePricingService.Instance.GetPriceInformationAsync(_hackCheck);
 
             Assert.Equal(PriceStatus.Ready, response.Status);
             Assert.Equal(19.95, response.LicenseTypePriceInfo.SubscriptionYearly.EUR);
@@ -47,21 +47,21 @@ namespace HackCheck.Tests.MinoDor
         [Fact]
         public async Task InactiveOfferIsNotUsed()
         {
-            var offer = await RemotePricingService.Instance.GetOfferPriceInformationAsync(HackCheck);
+            var offer = await RemotePricingService.Instance.GetOfferPriceInformationAsync(_hackCheck);
 
             Assert.Equal(PriceStatus.Ready, offer.Status);
             Assert.False(offer.IsOfferActive);
-            Assert.Null(await DiscountAndUrlHelper.GetOfferPriceInformationAsync(HackCheck, Dialog.TrialExpiredSpecialOffer));
+            Assert.Null(await DiscountAndUrlHelper.GetOfferPriceInformationAsync(_hackCheck, Dialog.TrialExpiredSpecialOffer));
         }
 
         [Fact]
         public async Task TipScreenShowsTheServersPriceUnlessOverridden()
         {
-            var overridden = new TipScreenViewModel(new TipScreenParameter { AppInformation = HackCheck, Language = new Language(), OverridePrice = 9.99 });
+            var overridden = new TipScreenViewModel(new TipScreenParameter { AppInformation = _hackCheck, Language = new Language(), OverridePrice = 9.99 });
             Assert.Equal(9.99, overridden.CurrentPrice);
 
             var fetched = new TaskCompletionSource();
-            var viewModel = new TipScreenViewModel(new TipScreenParameter { AppInformation = HackCheck, Language = new Language() });
+            var viewModel = new TipScreenViewModel(new TipScreenParameter { AppInformation = _hackCheck, Language = new Language() });
             ((INotifyPropertyChanged)viewModel).PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == nameof(TipScreenViewModel.BuyDescription))

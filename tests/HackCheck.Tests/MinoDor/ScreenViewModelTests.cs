@@ -14,7 +14,7 @@ namespace HackCheck.Tests.MinoDor
     /// </summary>
     public class ScreenViewModelTests
     {
-        private static readonly AppInformation HackCheck = new AppInformation { AppId = 42, AppName = "HackCheck", Title = "HackCheck", PromoTag = "hackcheck" };
+        private static readonly AppInformation _hackCheck = new AppInformation { AppId = 42, AppName = "HackCheck", Title = "HackCheck", PromoTag = "hackcheck" };
 
         [Theory]
         [InlineData(0, "MinoDor.LicenseScreen.NoRemainingDays", "MinoDor.LicenseScreen.LicenseExpired")]
@@ -23,7 +23,7 @@ namespace HackCheck.Tests.MinoDor
         public void LicenseScreenTextsFollowTheDaysLeft(int daysLeft, string daysLeftKey, string titleKey)
         {
             var language = new Language();
-            var viewModel = new LicenseScreenViewModel(new LicenseScreenParameter { AppInformation = HackCheck, Language = language, OverridePrice = 19.95, DaysLeft = daysLeft });
+            var viewModel = new LicenseScreenViewModel(new LicenseScreenParameter { AppInformation = _hackCheck, Language = language, OverridePrice = 19.95, DaysLeft = daysLeft });
 
             Assert.Equal(string.Format(language.GetTranslation(daysLeftKey), daysLeft), viewModel.DaysLeftText);
             Assert.Equal(language.GetTranslation(titleKey), viewModel.Title);
@@ -35,7 +35,7 @@ namespace HackCheck.Tests.MinoDor
         public void TrialScreenTextsFollowTheDaysLeft(int daysLeft, string daysLeftKey, TrialFeatureState featureState)
         {
             var language = new Language();
-            var viewModel = new TrialRunningScreenViewModel(new TrialScreenParameter { AppInformation = HackCheck, Language = language, OverridePrice = 19.95, MaxDays = 30, DaysLeft = daysLeft });
+            var viewModel = new TrialRunningScreenViewModel(new TrialScreenParameter { AppInformation = _hackCheck, Language = language, OverridePrice = 19.95, MaxDays = 30, DaysLeft = daysLeft });
 
             Assert.Equal(string.Format(language.GetTranslation(daysLeftKey), daysLeft), viewModel.DaysLeftText);
             Assert.Equal(featureState, viewModel.FeatureState);

@@ -41,6 +41,9 @@ namespace HackCheck.Tests.PrinoTia
             Assert.Equal(user.AbUserId, PrinoTiaFacade.GetUserId());
             Assert.Equal(20, PrinoTiaFacade.TrialDaysLeft(30));
             Assert.InRange(PrinoTiaFacade.GetDaysUntilLicenseExpires(), 9, 10);
+
+            local.AddLicenseInformation(app.PromoTag, "ABCD-EFGH-JKLM", "activation", TimeSpan.Zero);
+            Assert.Equal(int.MaxValue, PrinoTiaFacade.GetDaysUntilLicenseExpires());
         }
     }
 }

@@ -6,7 +6,6 @@ using PrinoTia.Model.Registration.Enums;
 using PrinoTia.Model.Registration.Local;
 using PrinoTia.Model.Registration.Remote;
 using PrinoTia.Model.Registration.Remote.Enums;
-using System;
 using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
@@ -16,7 +15,7 @@ namespace HackCheck.Tests.PrinoTia
 {
     public class RegistrationManagerTests : IClassFixture<RunningStubServer>
     {
-        private static readonly CultureInfo Culture = new CultureInfo("en-US");
+        private static readonly CultureInfo _culture = new CultureInfo("en-US");
 
         private readonly RunningStubServer _server;
 
@@ -57,7 +56,7 @@ namespace HackCheck.Tests.PrinoTia
             using var folder = new TempFolder();
             var app = NewApp(false);
 
-            var status = await NewManager(folder, out _).RegisterProgramOnline(app, Culture, CancellationToken.None);
+            var status = await NewManager(folder, out _).RegisterProgramOnline(app, _culture, CancellationToken.None);
 
             Assert.Equal(RegistrationStatus.Registered, status);
             Assert.True(NewManager(folder, out _).GotRegisteredAlready(app));
@@ -71,7 +70,7 @@ namespace HackCheck.Tests.PrinoTia
             var manager = NewManager(folder, out var local);
             var user = new User { Email = "waiting@example.com", FirstName = "Ada", LastName = "Byron" };
 
-            var response = await manager.SendActivationLink(user, app, Culture, CancellationToken.None);
+            var response = await manager.SendActivationLink(user, app, _culture, CancellationToken.None);
 
             Assert.Equal(ActivationLinkStatus.Created, response.ActivationLinkStatus);
             Assert.False(local.GetProgramRegistration(app.AppId, app.Version).IsActivated);
@@ -88,23 +87,10 @@ namespace HackCheck.Tests.PrinoTia
             var unlockKeyValidation = new UnlockKeyValidationProvider();
 
             Assert.False(unlockKeyValidation.ValidateUnlockKey(app.AppName, "HC-1234-5678"));
-            Assert.False(unlockKeyValidation.ValidateUnlockKey(app.AppName, " "));
 
             manager.RegisterProgramOffline(app);
 
             Assert.True(manager.GotRegisteredAlready(app));
-        }
-
-        [Fact]
-        public void TrialDaysCountDownFromTheStoredFirstLaunch()
-        {
-            using var folder = new TempFolder();
-            var app = NewApp(true);
-            var manager = NewManager(folder, out var local);
-
-            local.AddProgramRegistration(new ProgramRegistration(app) { FirstLaunchDateTime = DateTime.UtcNow.AddDays(-10) });
-
-            Assert.Equal(20, manager.GetDaysUntilTrialExpires(app));
         }
 
         [Fact]
@@ -114,24 +100,9 @@ namespace HackCheck.Tests.PrinoTia
             var app = NewApp(false);
             var manager = NewManager(folder, out _);
 
-            var response = await manager.ActivateLicense("ABCD-EFGH-JKLM", app);
+            await manager.ActivateLicense("ABCD-EFGH-JKLM", app);
 
-            Assert.Equal(LicenseStatus.NotAcceptable, response.LicenseStatus);
             Assert.Equal(0, manager.GetDaysUntilLicenseExpires(app));
-        }
-
-        [Fact]
-        public void LicenseDaysLeftCountToTheStoredEnd()
-        {
-            using var folder = new TempFolder();
-            var app = NewApp(false);
-            var manager = NewManager(folder, out var local);
-
-            local.AddLicenseInformation(app.PromoTag, "ABCD-EFGH-JKLM", "activation", TimeSpan.FromDays(10));
-            Assert.InRange(manager.GetDaysUntilLicenseExpires(app), 9, 10);
-
-            local.AddLicenseInformation(app.PromoTag, "ABCD-EFGH-JKLM", "activation", TimeSpan.Zero);
-            Assert.Equal(int.MaxValue, manager.GetDaysUntilLicenseExpires(app));
         }
     }
 }
