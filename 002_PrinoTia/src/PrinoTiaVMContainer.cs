@@ -9,9 +9,9 @@ namespace PrinoTia
     /// </summary>
     public static class PrinoTiaVMContainer
     {
-        private static readonly Dictionary<Type, object> ViewModels = new Dictionary<Type, object>();
+        private static readonly Dictionary<Type, object> _viewModels = new Dictionary<Type, object>();
 
-        private static readonly Dictionary<Type, List<Action<ViewModelEventEnum, object>>> ChangeHandlers =
+        private static readonly Dictionary<Type, List<Action<ViewModelEventEnum, object>>> _changeHandlers =
             new Dictionary<Type, List<Action<ViewModelEventEnum, object>>>();
 
         /// <summary>
@@ -19,15 +19,15 @@ namespace PrinoTia
         /// </summary>
         public static T Get<T>()
         {
-            return ViewModels.TryGetValue(typeof(T), out var viewModel) ? (T)viewModel : default;
+            return _viewModels.TryGetValue(typeof(T), out var viewModel) ? (T)viewModel : default;
         }
 
         public static void RegisterForChanges<T>(Action<ViewModelEventEnum, object> handler)
         {
-            if (!ChangeHandlers.TryGetValue(typeof(T), out var handlers))
+            if (!_changeHandlers.TryGetValue(typeof(T), out var handlers))
             {
                 handlers = new List<Action<ViewModelEventEnum, object>>();
-                ChangeHandlers.Add(typeof(T), handlers);
+                _changeHandlers.Add(typeof(T), handlers);
             }
 
             handlers.Add(handler);
@@ -38,13 +38,13 @@ namespace PrinoTia
         /// </summary>
         public static void Add<T>(T viewModel)
         {
-            ViewModels[typeof(T)] = viewModel;
+            _viewModels[typeof(T)] = viewModel;
             Notify(typeof(T), ViewModelEventEnum.Added, viewModel);
         }
 
         public static void Remove<T>()
         {
-            if (ViewModels.Remove(typeof(T), out var viewModel))
+            if (_viewModels.Remove(typeof(T), out var viewModel))
             {
                 Notify(typeof(T), ViewModelEventEnum.Removed, viewModel);
             }
@@ -52,7 +52,7 @@ namespace PrinoTia
 
         private static void Notify(Type type, ViewModelEventEnum viewModelEvent, object viewModel)
         {
-            if (!ChangeHandlers.TryGetValue(type, out var handlers))
+            if (!_changeHandlers.TryGetValue(type, out var handlers))
             {
                 return;
             }

@@ -21,7 +21,7 @@ namespace Servers
     /// </summary>
     public static class BreachService
     {
-        private static readonly string DataFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+        private static readonly string _dataFolder = Path.Combine(AppContext.BaseDirectory, "Data");
 
         public static void Map(WebApplication app)
         {
@@ -48,7 +48,7 @@ namespace Servers
                 if (!Regex.IsMatch(prefix, "^[0-9A-Fa-f]{5}$"))
                     return Results.BadRequest();
 
-                var lines = File.ReadLines(Path.Combine(DataFolder, "passwords.txt"))
+                var lines = File.ReadLines(Path.Combine(_dataFolder, "passwords.txt"))
                     .Where(p => p.Length > 0)
                     .Select(p => Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(p))))
                     .Where(h => h.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
@@ -61,7 +61,7 @@ namespace Servers
 
         private static List<JsonNode> LoadBreaches()
         {
-            var json = JsonNode.Parse(File.ReadAllText(Path.Combine(DataFolder, "breaches.json")));
+            var json = JsonNode.Parse(File.ReadAllText(Path.Combine(_dataFolder, "breaches.json")));
             return json["breaches"].AsArray().ToList();
         }
 

@@ -15,7 +15,7 @@ namespace Servers
     /// </summary>
     public static class PricingService
     {
-        private static readonly string PriceFile = Path.Combine(AppContext.BaseDirectory, "Data", "prices.json");
+        private static readonly string _priceFile = Path.Combine(AppContext.BaseDirectory, "Data", "prices.json");
 
         public static void Map(WebApplication app)
         {
@@ -48,7 +48,7 @@ namespace Servers
 
         private static JsonNode FindProduct(int id)
         {
-            var prices = JsonNode.Parse(File.ReadAllText(PriceFile));
+            var prices = JsonNode.Parse(File.ReadAllText(_priceFile));
             return prices["products"].AsArray().FirstOrDefault(p => (int)p["productId"] == id);
         }
 

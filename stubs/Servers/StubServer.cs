@@ -1,3 +1,5 @@
+// Part of the stand-in for the remote services that the program talks to: it builds the one web
+// application that serves the endpoints of every stand-in service, for Program.cs and for the tests.
 using Microsoft.AspNetCore.Builder;
 
 namespace Servers

@@ -18,7 +18,7 @@ namespace Servers
     /// </summary>
     public static class UpdateService
     {
-        private static readonly string DataFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+        private static readonly string _dataFolder = Path.Combine(AppContext.BaseDirectory, "Data");
 
         public static void Map(WebApplication app)
         {
@@ -50,13 +50,13 @@ namespace Servers
                 if (product == null)
                     return Results.NotFound();
 
-                return Results.File(Path.Combine(DataFolder, "Updates", product.File), "application/zip", enableRangeProcessing: true);
+                return Results.File(Path.Combine(_dataFolder, "Updates", product.File), "application/zip", enableRangeProcessing: true);
             });
         }
 
         private static List<CatalogueProduct> LoadCatalogue()
         {
-            var json = File.ReadAllText(Path.Combine(DataFolder, "updates.json"));
+            var json = File.ReadAllText(Path.Combine(_dataFolder, "updates.json"));
             return JsonSerializer.Deserialize<Catalogue>(json, new JsonSerializerOptions(JsonSerializerDefaults.Web)).Products;
         }
 

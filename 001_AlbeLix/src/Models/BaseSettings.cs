@@ -11,7 +11,7 @@ namespace AlbeLix.Models
     /// </summary>
     public class BaseSettings : ISettings
     {
-        private static readonly JsonSerializerOptions SerializerOptions = new JsonSerializerOptions { WriteIndented = true };
+        private static readonly JsonSerializerOptions _serializerOptions = new JsonSerializerOptions { WriteIndented = true };
 
         [JsonIgnore]
         public string FilePath { get; set; }
@@ -51,7 +51,7 @@ namespace AlbeLix.Models
         {
             try
             {
-                var settings = JsonSerializer.Deserialize<T>(File.ReadAllText(filePath), SerializerOptions);
+                var settings = JsonSerializer.Deserialize<T>(File.ReadAllText(filePath), _serializerOptions);
                 if (settings != null)
                     settings.FilePath = filePath;
 
@@ -69,7 +69,7 @@ namespace AlbeLix.Models
             if (!string.IsNullOrEmpty(directory))
                 Directory.CreateDirectory(directory);
 
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(this, GetType(), SerializerOptions));
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(this, GetType(), _serializerOptions));
         }
     }
 }

@@ -9,15 +9,15 @@ namespace AbTelemetry
 {
     public static class AbTelemetryFacade
     {
-        private static readonly object Sync = new object();
-        private static readonly List<string> Queue = new List<string>();
+        private static readonly object _sync = new object();
+        private static readonly List<string> _queue = new List<string>();
         private static AppInformation _appInformation;
         private static CultureInfo _culture;
         private static IAbLog _logger;
 
         public static void Compose(AppInformation appInformation, CultureInfo culture, IAbLog logger)
         {
-            lock (Sync)
+            lock (_sync)
             {
                 _appInformation = appInformation;
                 _culture = culture;
@@ -30,8 +30,8 @@ namespace AbTelemetry
         /// </summary>
         public static void AddLocalEventTelemetry(string category, string action, object label = null)
         {
-            lock (Sync)
-                Queue.Add(label == null ? $"{category}/{action}" : $"{category}/{action}/{label}");
+            lock (_sync)
+                _queue.Add(label == null ? $"{category}/{action}" : $"{category}/{action}/{label}");
         }
 
         /// <summary>
@@ -39,10 +39,10 @@ namespace AbTelemetry
         /// </summary>
         public static void SendOrAddEventTelemetry(string category, string action)
         {
-            lock (Sync)
+            lock (_sync)
             {
                 if (_logger == null)
-                    Queue.Add($"{category}/{action}");
+                    _queue.Add($"{category}/{action}");
                 else
                     Send($"{category}/{action}");
             }
@@ -50,8 +50,8 @@ namespace AbTelemetry
 
         public static int GetTelemetryEntryCount()
         {
-            lock (Sync)
-                return Queue.Count;
+            lock (_sync)
+                return _queue.Count;
         }
 
         /// <summary>
@@ -59,14 +59,14 @@ namespace AbTelemetry
         /// </summary>
         public static void SendLocalTelemetry()
         {
-            lock (Sync)
+            lock (_sync)
             {
                 if (_logger == null)
                     return;
 
-                foreach (var entry in Queue)
+                foreach (var entry in _queue)
                     Send(entry);
-                Queue.Clear();
+                _queue.Clear();
             }
         }
 

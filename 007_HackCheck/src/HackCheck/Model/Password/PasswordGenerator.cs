@@ -15,7 +15,7 @@ namespace HackCheck.Model.Password
         /// <summary>
         /// The characters of each class.
         /// </summary>
-        private static readonly Dictionary<CharacterClass, string> Characters = new Dictionary<CharacterClass, string>
+        private static readonly Dictionary<CharacterClass, string> _characters = new Dictionary<CharacterClass, string>
         {
             { CharacterClass.UpperCase, "ABCDEFGHIJKLMNOPQRSTUVWXYZ" },
             { CharacterClass.LowerCase, "abcdefghijklmnopqrstuvwxyz" },
@@ -67,7 +67,7 @@ namespace HackCheck.Model.Password
 
         private static List<char> GetCharacters(CharacterClass classes, bool excludeLookAlikes)
         {
-            return Characters.Where(c => classes.HasFlag(c.Key))
+            return _characters.Where(c => classes.HasFlag(c.Key))
                 .SelectMany(c => c.Value)
                 .Where(c => !excludeLookAlikes || !LookAlikes.Contains(c))
                 .ToList();

@@ -10,7 +10,7 @@ namespace HackCheck.Model.Storage
     /// </summary>
     public static class StorageHelper
     {
-        private static readonly JsonSerializerOptions SerializerOptions = new JsonSerializerOptions { WriteIndented = true };
+        private static readonly JsonSerializerOptions _serializerOptions = new JsonSerializerOptions { WriteIndented = true };
         private static readonly object _lock = new object();
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace HackCheck.Model.Storage
                 try
                 {
                     var path = GetPath<T>();
-                    return File.Exists(path) ? JsonSerializer.Deserialize<T>(File.ReadAllText(path), SerializerOptions) ?? new T() : new T();
+                    return File.Exists(path) ? JsonSerializer.Deserialize<T>(File.ReadAllText(path), _serializerOptions) ?? new T() : new T();
                 }
                 catch (Exception)
                 {
@@ -42,7 +42,7 @@ namespace HackCheck.Model.Storage
             lock (_lock)
             {
                 Directory.CreateDirectory(Folder);
-                File.WriteAllText(GetPath<T>(), JsonSerializer.Serialize(storage, SerializerOptions));
+                File.WriteAllText(GetPath<T>(), JsonSerializer.Serialize(storage, _serializerOptions));
             }
         }
 
