@@ -13,6 +13,7 @@ using HackCheck.ViewModel.ViewModels.Notifications;
 using MinoDor;
 using MinoDor.Model.LanvenexRegistration;
 using MinoDor.Model.Pricing.Remote;
+using MinoDor.Model.TrialScreen;
 using PrinoTia;
 using System;
 using System.Collections.Generic;
@@ -183,6 +184,23 @@ namespace HackCheck
 
             NotificationManager.AddNotification(new TrialNotificationPopup(new TrialNotificationViewModel(p.DaysLeft)));
             return true;
+        }
+
+        /// <summary>
+        /// The base's trial parameter with HackCheck's four features on the trial screen.
+        /// </summary>
+        protected override TrialScreenParameter GetTrialScreenParameter()
+        {
+            var p = base.GetTrialScreenParameter();
+            p.Feature1Key = "HackCheck.TrialScreen.Feature1";
+            p.Feature1DescriptionKey = "HackCheck.TrialScreen.Feature1Description";
+            p.Feature2Key = "HackCheck.TrialScreen.Feature2";
+            p.Feature2DescriptionKey = "HackCheck.TrialScreen.Feature2Description";
+            p.Feature3Key = "HackCheck.TrialScreen.Feature3";
+            p.Feature3DescriptionKey = "HackCheck.TrialScreen.Feature3Description";
+            p.Feature4Key = "HackCheck.TrialScreen.Feature4";
+            p.Feature4DescriptionKey = "HackCheck.TrialScreen.Feature4Description";
+            return p;
         }
 
         protected override void MainWindow_Rendered(object sender, EventArgs e)
