@@ -76,11 +76,11 @@ namespace MinoDor.ViewModel.ViewModels
 
         public string Title => _parameter.AppInformation.Title;
 
-        public string Feature1 => Language.GetTranslation(_parameter.Feature1Key);
+        public string Feature1 => _parameter.Feature1Key;
 
-        public string Feature2 => Language.GetTranslation(_parameter.Feature2Key);
+        public string Feature2 => _parameter.Feature2Key;
 
-        public string Feature3 => Language.GetTranslation(_parameter.Feature3Key);
+        public string Feature3 => _parameter.Feature3Key;
 
         public bool ShowTestimonial => _parameter.ShowTestimonial;
 

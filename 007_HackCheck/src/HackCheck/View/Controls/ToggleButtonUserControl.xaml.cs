@@ -397,7 +397,7 @@ namespace HackCheck.View.Controls
 
         public Brush UncheckedForegroundBrush
         {
-            get => Inverted ? _checkedForegroundBrush : _uncheckedForegroundBrush;
+            get => Inverted ? _uncheckedForegroundBrush : _checkedForegroundBrush;
             set { _uncheckedForegroundBrush = value; OnPropertyChanged(); }
         }
 
