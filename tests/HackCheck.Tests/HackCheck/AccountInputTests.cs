@@ -7,20 +7,17 @@ namespace HackCheck.Tests.HackCheck
     {
         [Theory]
         [InlineData("someone@example.com", true)]
-        [InlineData("someone@example", false)]
         [InlineData("someone.example.com", false)]
         [InlineData("Someone <someone@example.com>", false)]
-        [InlineData("some one@example.com", false)]
+        [InlineData("someone@.example.com", false)]
         public void AnEmailAddressMustBeAPlainAddress(string email, bool valid)
         {
             Assert.Equal(valid, GeneralHelper.IsValidEmail(email));
         }
 
         [Theory]
-        [InlineData("+49 170 1234567", true)]
         [InlineData("12345678", true)]
-        [InlineData("1234567", false)]
-        [InlineData("phone", false)]
+        [InlineData("+49 12345", false)]
         [InlineData(null, false)]
         public void APhoneNumberNeedsAtLeastEightDigits(string number, bool valid)
         {

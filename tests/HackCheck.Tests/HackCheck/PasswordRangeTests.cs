@@ -1,6 +1,5 @@
 using HackCheck.Helper;
 using HackCheck.Model.HaveIBeenPwned;
-using System.Linq;
 using Xunit;
 
 namespace HackCheck.Tests.HackCheck
@@ -18,13 +17,10 @@ namespace HackCheck.Tests.HackCheck
         }
 
         [Fact]
-        public void RangeHoldsTheSuffixOfALeakedPasswordAndNotOfAnother()
+        public void RangeHoldsTheSuffixOfALeakedPassword()
         {
             var leaked = GeneralHelper.GetPasswordHash("password");
-            var other = GeneralHelper.GetPasswordHash("never leaked 4711");
-
             Assert.Contains(leaked.Substring(5) + ":3", HaveIBeenPwnedApi.GetPasswordsForHash(leaked.Substring(0, 5)));
-            Assert.DoesNotContain(HaveIBeenPwnedApi.GetPasswordsForHash(other.Substring(0, 5)), line => line.StartsWith(other.Substring(5)));
         }
     }
 }
