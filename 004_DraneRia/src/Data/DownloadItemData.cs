@@ -42,10 +42,12 @@ namespace DraneRia.Data {
 			DownloadLocation = downloadLocation;
 			FirePropertyChanged("DownloadLocation");
 			this._newFile = newFile;
-			// With no name given, the last URL segment is used, and the download may replace it
-			// with one from the response headers.
+			// With no name given, the last URL segment is used, or the host when the path has no
+			// name, and the download may replace it with one from the response headers.
 			if (fileName == null) {
-				fileName = downloadLocation.Segments[downloadLocation.Segments.Length - 1];
+				fileName = downloadLocation.Segments[downloadLocation.Segments.Length - 1].Trim('/');
+				if (fileName == string.Empty)
+					fileName = downloadLocation.Host;
 				IsAutomaticFileName = true;
 			}
 

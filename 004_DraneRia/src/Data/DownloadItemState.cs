@@ -19,7 +19,7 @@ namespace DraneRia.Data {
 		[DataMember]
 		private DateTime? _firstStartTime;
 
-		[EnumMember]
+		[DataMember]
 		private DownloadState _state;
 
 		[DataMember]

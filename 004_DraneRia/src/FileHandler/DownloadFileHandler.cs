@@ -23,7 +23,10 @@ namespace DraneRia.FileHandler {
 
 		private DownloadFileWriter _fileWriter;
 
-		private string _whileDownloadingExtension = ".part";
+		/// <summary>
+		/// Static, so a handler made by deserialization, which runs no field initializer, has it too.
+		/// </summary>
+		private static readonly string _whileDownloadingExtension = ".part";
 
 		public string DestinationPath {
 			get => _destinationPath;
@@ -33,14 +36,14 @@ namespace DraneRia.FileHandler {
 		///     Size of File in Bytes
 		/// </summary>
 		public long FileSize {
-			// When both files exist the final file's length wins, and the result is 0 when neither
-			// exists.
+			// When both files exist the part file's length wins, since the final file is an empty
+			// placeholder until the download finishes, and the result is 0 when neither exists.
 			get {
 				long s = 0;
-				if (File.Exists(_whileDownloadingDestinationPath))
-					s = new FileInfo(_whileDownloadingDestinationPath).Length;
 				if (File.Exists(_destinationPath))
 					s = new FileInfo(_destinationPath).Length;
+				if (File.Exists(_whileDownloadingDestinationPath))
+					s = new FileInfo(_whileDownloadingDestinationPath).Length;
 				return s;
 			}
 		}
@@ -108,12 +111,13 @@ namespace DraneRia.FileHandler {
 		/// </summary>
 		/// <returns></returns>
 		public long GetAlreadyDownloadedSize() {
-			// The final file takes priority over the part file.
+			// The part file takes priority over the final file, an empty placeholder until the
+			// download finishes.
 			string pathToRead = null;
-			if (File.Exists(_destinationPath))
-				pathToRead = _destinationPath;
-			else if (File.Exists(_whileDownloadingDestinationPath))
+			if (File.Exists(_whileDownloadingDestinationPath))
 				pathToRead = _whileDownloadingDestinationPath;
+			else if (File.Exists(_destinationPath))
+				pathToRead = _destinationPath;
 			if (pathToRead == null)
 				return 0;
 
@@ -121,7 +125,8 @@ namespace DraneRia.FileHandler {
 		}
 
 		public bool IsFinished( DownloadItemState state ) {
-			if (File.Exists(_destinationPath))
+			// Finishing moves the part file onto the final file, so only then is the part file gone.
+			if (File.Exists(_destinationPath) && !File.Exists(_whileDownloadingDestinationPath))
 				return true;
 			if (state.ContentSize == state.DownloadedBytes) {
 				return true;
@@ -235,14 +240,15 @@ namespace DraneRia.FileHandler {
 
 		/// <summary>
 		/// An empty file counts as not started, so the empty placeholders made at creation don't
-		/// count.
+		/// count. The part file is checked first, since the final file stays an empty placeholder
+		/// while the data goes to the part file.
 		/// </summary>
 		public bool IsAlreadyStarted() {
 			var pathToCheck = string.Empty;
-			if (File.Exists(_destinationPath))
-				pathToCheck = _destinationPath;
-			else if (File.Exists(_whileDownloadingDestinationPath))
+			if (File.Exists(_whileDownloadingDestinationPath))
 				pathToCheck = _whileDownloadingDestinationPath;
+			else if (File.Exists(_destinationPath))
+				pathToCheck = _destinationPath;
 
 			if (pathToCheck == string.Empty)
 				return false;

@@ -14,6 +14,9 @@ namespace DraneRia.FileHandler {
 
 		public DownloadFileWriter( string fileName ) {
 			_fileStream = Win32Helper.Open(fileName);
+			// Writes go after the data already in the part file, which a resumed download continues
+			// from its length on.
+			_fileStream.Seek(0, SeekOrigin.End);
 		}
 
 		public FileStream FileStream {

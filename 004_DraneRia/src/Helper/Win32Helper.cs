@@ -192,6 +192,9 @@ namespace DraneRia.Helper {
 									ECreationDisposition.OpenExisting,
 									EFileAttributes.BackupSemantics,
 									IntPtr.Zero);
+				// CreateFile doesn't throw, so a file that isn't there yet is created below.
+				if (file.IsInvalid)
+					throw new IOException(path, Marshal.GetHRForLastWin32Error());
 			}
 			catch (Exception) {
 				file = CreateFile(

@@ -54,13 +54,13 @@ namespace DraneRia.ProtocolHandler {
 		/// before the next attempt.
 		/// </summary>
 		public void Download( DownloadItemData downloadData, DownloadItemState state, CancellationToken cancelToken, DownloadProgressDelegate downloadProgressDelegate ) {
-			AddToConnectionLimit(downloadData.DownloadLocation, 1);
-
 			state.State = DownloadState.Connecting;
 
 			HttpWebResponse response = null;
 			var numOfErrors = 0;
 			do {
+				// Raised on every pass, since the finally block lowers it on every pass.
+				AddToConnectionLimit(downloadData.DownloadLocation, 1);
 				try {
 					response = CreateResponseAndSyncStateAndDownloadFileHandler(downloadData, state);
 
@@ -108,10 +108,10 @@ namespace DraneRia.ProtocolHandler {
 			string fileName = null;
 			try {
 				var contentDisposition = response.Headers["Content-Disposition"];
-				if (contentDisposition == null) return null;
-
-				var contentDispositionHeader = new ContentDisposition(contentDisposition);
-				fileName = contentDispositionHeader.FileName;
+				if (contentDisposition != null) {
+					var contentDispositionHeader = new ContentDisposition(contentDisposition);
+					fileName = contentDispositionHeader.FileName;
+				}
 			}
 			catch (FormatException) {
 			}
@@ -152,9 +152,6 @@ namespace DraneRia.ProtocolHandler {
 					downloadData.UpdateFileName(fileNameFromHeader);
 				}
 			}
-			// ContentLength is -1 when the server sends no length.
-			state.ContentSize = response.ContentLength;
-
 			var fileHandler = downloadData.GetFileHandler();
 
 			state.DownloadedBytes = fileHandler.GetAlreadyDownloadedSize();
@@ -173,6 +170,9 @@ namespace DraneRia.ProtocolHandler {
 					state.DownloadedBytes = fileHandler.GetAlreadyDownloadedSize();
 				}
 			}
+			// Taken over only after the comparison with the stored size. ContentLength is -1 when
+			// the server sends no length.
+			state.ContentSize = response.ContentLength;
 
 			// The HEAD response and request are released before the second request so that one
 			// download doesn't hold two connections.
@@ -194,9 +194,10 @@ namespace DraneRia.ProtocolHandler {
 						// as complete.
 						FinishDownload(fileHandler, state);
 						webRequest.Abort();
-						response.Close();
+						ex.Response.Close();
 						return null;
 					}
+					ex.Response?.Close();
 					throw;
 				}
 			}
