@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -68,8 +69,9 @@ namespace AlbeLix.Models.Remote.Models
             if (!string.IsNullOrWhiteSpace(AccessToken))
                 hashCode = hashCode * 7 + AccessToken.GetHashCode();
 
+            // Built from the entries, in any order, as Equals compares them.
             if (Values != null)
-                hashCode = hashCode * 7 + Values.GetHashCode();
+                hashCode = hashCode * 7 + Values.Aggregate(0, (hash, value) => hash ^ HashCode.Combine(value.Key, value.Value));
 
             return hashCode;
         }
