@@ -1,3 +1,4 @@
+using AbLanguage;
 using AlbeLix.Models;
 using PrinoTia.Model.Models;
 using PrinoTia.Model.Providers;
@@ -6,6 +7,9 @@ using PrinoTia.Model.Registration.Enums;
 using PrinoTia.Model.Registration.Local;
 using PrinoTia.Model.Registration.Remote;
 using PrinoTia.Model.Registration.Remote.Enums;
+using PrinoTia.ViewModel.Mediator;
+using PrinoTia.ViewModel.ViewModels.Default.Pages;
+using System;
 using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
@@ -76,6 +80,27 @@ namespace HackCheck.Tests.PrinoTia
             Assert.False(local.GetProgramRegistration(app.AppId, app.Version).IsActivated);
             Assert.False(manager.GotRegisteredAlready(app));
             Assert.Equal("waiting@example.com", manager.GetUser().Email);
+        }
+
+        [Fact]
+        public async Task RegistrationFormSendsTheNamesAsTheyWereEdited()
+        {
+            using var folder = new TempFolder();
+            var app = NewApp(true);
+            var manager = NewManager(folder, out var local);
+            local.SetLocalUser(new User { Email = "form@example.com", FirstName = "Ada", LastName = "Byron" });
+            var mediator = new Mediator();
+            var linkSent = new TaskCompletionSource();
+            mediator.Register(RegistrationMediatorToken.ShowWaitingForActivation, _ => linkSent.SetResult());
+            var form = new OnlineRegistrationViewModel(manager, new EmailValidationProvider(null), mediator, new TestLog(), app, _culture, new Language());
+
+            form.FirstName = "Grace";
+            form.LastName = "Hopper";
+            form.RequestRegistration(null);
+            await linkSent.Task.WaitAsync(TimeSpan.FromSeconds(10));
+
+            Assert.Equal("Grace", manager.GetUser().FirstName);
+            Assert.Equal("Hopper", manager.GetUser().LastName);
         }
 
         [Fact]

@@ -105,6 +105,11 @@ namespace PrinoTia.Model.Providers
             {
                 IDnsQueryResponse result = await _client.QueryAsync(domain, QueryType.MX);
 
+                // The client doesn't throw on DNS errors; a server that fails to answer is a failed
+                // check, while an unknown domain is an answer.
+                if (result.HasError && result.Header.ResponseCode != DnsHeaderResponseCode.NotExistentDomain)
+                    return true;
+
                 var records = result.Answers.MxRecords();
                 return records is not null && records.Count() > 0;
             }

@@ -245,6 +245,10 @@ namespace PrinoTia.ViewModel.ViewModels.Default.Pages
             if (string.IsNullOrWhiteSpace(user.Email) || !string.Equals(Email, user.Email))
                 user.Email = Email;
 
+            // The form shows the stored names, so what it holds now is what the person wants sent.
+            user.FirstName = FirstName;
+            user.LastName = LastName;
+
             return user;
         }
 
