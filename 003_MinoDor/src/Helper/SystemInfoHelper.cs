@@ -291,6 +291,7 @@ namespace MinoDor.Helper
                 // process is closed.
                 stdOutRead.Join();
                 stdErrRead.Join();
+                errorMessage = cv_error;
                 process.Close();
 
                 // Success is decided by exit code only; the file's existence is checked later by

@@ -20,10 +20,10 @@ namespace MinoDor.Helper
                 string message;
                 string title = Application.Current.TryFindResource("MinoDor.DefaultDownloadUpdateManuallyHandler.Title") as string;
 
-                // If the title resource is missing, concatenation turns null into an empty string,
-                // so the title is never null or blank and the check below only catches a missing
-                // message.
-                title = programName + " - " + title;
+                // A missing title resource stays null, so the check below catches it as it does a
+                // missing message.
+                if (!string.IsNullOrWhiteSpace(title))
+                    title = programName + " - " + title;
 
                 if (string.IsNullOrWhiteSpace(version))
                 {
@@ -63,7 +63,8 @@ namespace MinoDor.Helper
                 string message;
                 string title = Application.Current.TryFindResource("MinoDor.DefaultDownloadUpdateHandler.Title") as string;
 
-                title = programName + " - " + title;
+                if (!string.IsNullOrWhiteSpace(title))
+                    title = programName + " - " + title;
 
                 if (string.IsNullOrWhiteSpace(version))
                 {
