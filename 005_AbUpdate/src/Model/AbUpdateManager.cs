@@ -112,6 +112,7 @@ namespace AbUpdate.Model
                 {
                     _logger.Error("Invalid extraction of download: "+itemData.FileName);
                     CleanDownloadDirectory(itemData);
+                    itemData.UpdateDownloadState = UpdateDownloadState.Error;
                 }
 
                 if(retVal) // Only execute when no exception occurred
@@ -121,6 +122,7 @@ namespace AbUpdate.Model
             {
                 _logger.Error("Could not unzip " + itemData.FileDestination);
                 _logger.Error(invalidDataException);
+                itemData.UpdateDownloadState = UpdateDownloadState.Error;
             }
         }
 

@@ -69,9 +69,17 @@ namespace AbUpdate.Model.Remote
 
             if (!string.IsNullOrWhiteSpace(restResponse.Content))
             {
-                var content = JsonNode.Parse(restResponse.Content);
-                var meta = content!["meta"];
-                var data = content!["data"];
+                JsonNode content;
+                try
+                {
+                    content = JsonNode.Parse(restResponse.Content);
+                }
+                catch (JsonException)
+                {
+                    content = null;
+                }
+                var meta = content?["meta"];
+                var data = content?["data"];
 
                 metaContent = JsonSerializer.Serialize(meta);
                 dataContent = JsonSerializer.Serialize(data);

@@ -154,6 +154,13 @@ namespace AbUpdate.Model.Remote
                 updateCheckResult.IsUpdateAvailable = true;
 
                 updateCheckResult.UpdateUri = ParseResponseForUpdateUri(appId, remoteEndpointResponse);
+                if (updateCheckResult.UpdateUri == null)
+                {
+                    updateCheckResult.UpdateVersion = 0.0;
+                    updateCheckResult.IsUpdateAvailable = false;
+                    _logger.Error("No valid update url provided.");
+                    return updateCheckResult;
+                }
 
                 try
                 {
@@ -369,10 +376,10 @@ namespace AbUpdate.Model.Remote
             var remoteEndpointResponse = _remoteUpdateEndpoint.Request(remoteEndpointRequest);
 
             var downloadUri = ParseResponseForUpdateUri(appInformation.AppId, remoteEndpointResponse);
-            _downloadStateFileName = Path.GetFileName(downloadUri.LocalPath);
+            _downloadStateFileName = Path.GetFileName(downloadUri?.LocalPath);
 
-            var downloadStateFile = Path.Combine(_downloadDirectory, _downloadStateFileName);
-            var uriValid = downloadUri.Scheme == Uri.UriSchemeHttp || downloadUri.Scheme == Uri.UriSchemeHttps;
+            var downloadStateFile = Path.Combine(_downloadDirectory, _downloadStateFileName + ".state");
+            var uriValid = downloadUri != null && (downloadUri.Scheme == Uri.UriSchemeHttp || downloadUri.Scheme == Uri.UriSchemeHttps);
 
             if (uriValid)
             {
@@ -394,7 +401,7 @@ namespace AbUpdate.Model.Remote
                         }
                     }
                 }
-                catch (ArgumentException fnfException)
+                catch (Exception fnfException)
                 {
                     downloadUri = null;
                     _downloadStateFileName = null;
@@ -479,7 +486,7 @@ namespace AbUpdate.Model.Remote
                 }
             }
 
-            if (productUpdate == null)
+            if (productUpdate == null || productUpdate.Product.ProductId != appId)
                 return null;
             if (string.IsNullOrWhiteSpace(productUpdate.Url))
                 return null;
@@ -492,7 +499,16 @@ namespace AbUpdate.Model.Remote
 
         private RemoteDataObject ParseDataToProductUpdates(RemoteEndpointResponse remoteEndpointResponse)
         {
-            var data = JsonSerializer.Deserialize<RemoteDataObject>(remoteEndpointResponse.Data);
+            RemoteDataObject data;
+            try
+            {
+                data = JsonSerializer.Deserialize<RemoteDataObject>(remoteEndpointResponse.Data);
+            }
+            catch (JsonException e)
+            {
+                _logger.Error("Failed deserializing the update data.", e);
+                return null;
+            }
             return data;
         }
     }
