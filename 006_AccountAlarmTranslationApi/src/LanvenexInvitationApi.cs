@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Threading.Tasks;
 
 namespace AccountAlarm.TranslationApi
 {
@@ -37,12 +38,15 @@ namespace AccountAlarm.TranslationApi
         }
         private static readonly object _lock = new object();
 
-        public void RequestAccessCode(string usermail, string code)
+        /// <summary>
+        /// The returned task fails when the server can't be reached or answers with an error status.
+        /// </summary>
+        public async Task RequestAccessCode(string usermail, string code)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             // App and language are fixed. Only the recipient address and the code come from the
             // caller.
-            var content = new FormUrlEncodedContent(new[]
+            using var content = new FormUrlEncodedContent(new[]
             {
                 new KeyValuePair<string, string>("app", "accountalarm"),
                 new KeyValuePair<string, string>("lang", "de"),
@@ -50,7 +54,8 @@ namespace AccountAlarm.TranslationApi
                 new KeyValuePair<string, string>("invite_to_email", usermail),
                 new KeyValuePair<string, string>("code", code)
             });
-            client.PostAsync(Uri, content);
+            using var response = await client.PostAsync(Uri, content);
+            response.EnsureSuccessStatusCode();
         }
 
     }

@@ -37,13 +37,13 @@ namespace AccountAlarm.TranslationApi
         {
             try
             {
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
 
-                var content = new FormUrlEncodedContent(new[]
+                using var content = new FormUrlEncodedContent(new[]
                 {
                 new KeyValuePair<string,string>("text", input),
                 });
-                HttpResponseMessage response = await httpClient.PostAsync(uri, content);
+                using HttpResponseMessage response = await httpClient.PostAsync(uri, content);
 
                 var translationResponse = await response.Content.ReadAsStringAsync();
                 // The outcome is judged by meta.status in the JSON body, not by the HTTP status

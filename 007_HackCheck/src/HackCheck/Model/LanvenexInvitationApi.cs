@@ -16,11 +16,11 @@ namespace HackCheck.Model
             try
             {
                 log?.Info( $"Sending code ({usermail})" );
-                // A new HttpClient is created on each call and never disposed.
-                HttpClient client = new HttpClient();
+                // A new HttpClient is created on each call and disposed when the call ends.
+                using HttpClient client = new HttpClient();
                 // Every field apart from the e-mail and the code is fixed, including the language
                 // "de".
-                FormUrlEncodedContent content = new FormUrlEncodedContent( new Dictionary< string, string >
+                using FormUrlEncodedContent content = new FormUrlEncodedContent( new Dictionary< string, string >
                 {
                     { "app", "accountalarm" },
                     { "lang", "de" },
@@ -41,6 +41,7 @@ namespace HackCheck.Model
                     // Content.ToString logs the content type name, not the response body.
                     log?.Info( $"Code sent ({usermail}): {response.Result.Content?.ToString()}" );
                 }
+                response.Result.Dispose();
             }
             catch ( Exception e )
             {
