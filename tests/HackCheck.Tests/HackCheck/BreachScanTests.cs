@@ -5,6 +5,7 @@ using HackCheck.Model.HaveIBeenPwned;
 using HackCheck.Model.Storage;
 using HackCheck.ViewModel.ViewModels;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
@@ -57,6 +58,25 @@ namespace HackCheck.Tests.HackCheck
             for (var i = 0; i < 50 && shop.TranslatedDescription == null; i++)
                 await Task.Delay(100);
             Assert.Equal(GeneralHelper.StripHtml(shop.Description), shop.TranslatedDescription);
+        }
+
+        [Fact]
+        public async Task TranslationMergeAddsABreachNotShownYetAndKeepsTheShownOnesIgnoreState()
+        {
+            var account = new MailViewModel(new MailModel("jane.doe@mail.example"));
+            account.Breaches = new List<BreachViewModel> { new BreachViewModel { Title = "Shop", Domain = "shop.example", Description = "Shop", IgnoreBreach = true } };
+            var fresh = new List<BreachViewModel>
+            {
+                new BreachViewModel { Title = "Forum", Domain = "forum.example", Description = "Forum" },
+                new BreachViewModel { Title = "Shop", Domain = "shop.example", Description = "Shop" }
+            };
+
+            GeneralHelper.TranslateBreaches(new TestLog(), fresh, account);
+            for (var i = 0; i < 50 && fresh[1].TranslatedDescription == null; i++)
+                await Task.Delay(100);
+
+            Assert.Equal(new[] { "shop.example", "forum.example" }, account.Breaches.Select(b => b.Domain));
+            Assert.True(fresh[1].IgnoreBreach);
         }
 
         [Fact]

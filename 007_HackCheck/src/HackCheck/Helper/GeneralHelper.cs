@@ -246,20 +246,19 @@ namespace HackCheck.Helper
                     if (mailViewModel.Breaches.Count > 0)
                     {
                         //Take the values from the loaded breaches (Ignore status)
+                        bool loaded = false;
                         for (int j = 0; j < mailViewModel.Breaches.Count; j++)
                         {
                             if (mailViewModel.Breaches[j].GetHashCode() == breaches[i].GetHashCode())
                             {
-                                //If there is a new breach, only the new ones are getting added to the recently cached ones shown in the UI
-                                if (mailViewModel.Breaches.Count == i)
-                                {
-                                    mailViewModel.AddBreach(breaches[i]);
-                                }
-                                else
-                                {
-                                    breaches[i].IgnoreBreach = mailViewModel.Breaches[j].IgnoreBreach;
-                                }
+                                loaded = true;
+                                breaches[i].IgnoreBreach = mailViewModel.Breaches[j].IgnoreBreach;
                             }
+                        }
+                        //If there is a new breach, only the new ones are getting added to the recently cached ones shown in the UI
+                        if (!loaded)
+                        {
+                            mailViewModel.AddBreach(breaches[i]);
                         }
                     }
 
