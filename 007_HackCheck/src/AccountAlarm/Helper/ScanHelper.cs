@@ -11,9 +11,13 @@ namespace AccountAlarm.Helper
         /// </summary>
         public static void Rescan()
         {
-            foreach (MailCheckModel entry in App.Settings.UserMails)
+            // Locked as the main screen adds and removes entries of the same list on the UI thread.
+            lock (App.Settings.UserMails)
             {
-                entry.DownloadDone = false;
+                foreach (MailCheckModel entry in App.Settings.UserMails)
+                {
+                    entry.DownloadDone = false;
+                }
             }
             App.Settings.Save();
             Scanner.Instance.CheckAllMails(MinoDor.AbstractApplication.Log, App.Settings.UserMails);

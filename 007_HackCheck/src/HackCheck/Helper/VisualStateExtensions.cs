@@ -66,8 +66,8 @@ namespace HackCheck.Helper
                 // Get the visual states
                 IList? visualStatesGroup = VisualStateManager.GetVisualStateGroups(d as FrameworkElement);
 
-                // If the visual states are not null
-                if (visualStatesGroup != null)
+                // If the visual states are not null and a template is set (a cleared template keeps them)
+                if (visualStatesGroup != null && e.NewValue != null)
                 {
                     // Get the new visual states from a new dependency object
                     DependencyObject newDependencyObject = ((DataTemplate)e.NewValue).LoadContent();

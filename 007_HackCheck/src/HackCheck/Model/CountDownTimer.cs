@@ -97,12 +97,12 @@ namespace HackCheck.Model
             CheckNowCountDownLeft -= Interval;
             UpdateCountDown?.Invoke(CheckNowCountDownLeft);
 
-            // Zero or below counts as finished. The timer is stopped after the action returns, so
-            // a Start called from inside the action is stopped here as well.
+            // Zero or below counts as finished. The timer is stopped before the action runs, so
+            // a Start called from inside the action keeps the new countdown running.
             if (CheckNowCountDownLeft <= TimeSpan.Zero)
             {
-                ActionMethod.Invoke();
                 _timer.Stop();
+                ActionMethod.Invoke();
 
             }
         }

@@ -48,7 +48,7 @@ namespace HackCheck.Printing
         #region Properties
 
         /// <summary>
-        /// A report with no breaches yields zero pages and is reported as invalid.
+        /// A report with no breaches still yields one page, with its header and footer.
         /// </summary>
         public override bool IsPageCountValid => PageCount > 0;
         public override int PageCount { get; }
@@ -161,8 +161,8 @@ namespace HackCheck.Printing
                 currentHeight += breachHeight;
             }
 
-            // Add last page if there is any content
-            if (currentPage.Any())
+            // Add last page if there is any content, or as the only page of a report without breaches
+            if (currentPage.Any() || !_pages.Any())
                 _pages.Add(currentPage);
 
             MinoDor.AbstractApplication.Log?.Info($"Total pages calculated: {_pages.Count} for {_mailViewModel.Email}");

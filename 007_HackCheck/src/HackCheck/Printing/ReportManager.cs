@@ -113,8 +113,8 @@ namespace HackCheck.Printing
             MinoDor.AbstractApplication.Log?.Info("Showing print dialog...");
             if (printDialog.ShowDialog() == DialogResult.OK)
             {
-                LocalPrintServer printServer = new LocalPrintServer();
-                PrintQueue printQueue = printServer.GetPrintQueue(printDialog.PrinterSettings.PrinterName);
+                using LocalPrintServer printServer = new LocalPrintServer();
+                using PrintQueue printQueue = printServer.GetPrintQueue(printDialog.PrinterSettings.PrinterName);
 
                 var paperSize = printDialog.PrinterSettings.DefaultPageSettings.PaperSize;
                 // PrinterSettings sizes are given in hundredths of an inch; for example 827 x 1169

@@ -239,10 +239,14 @@ namespace AccountAlarm.ViewModel.ViewModels
                         // Cancels any scanner task for this address before the entry leaves both
                         // lists and the settings are saved.
                         if(!string.IsNullOrWhiteSpace(entry.EMail)) Scanner.Instance.CancelTaskByMail(entry.EMail);
-                        App.Settings.UserMails.Remove(entry);
-                        // _accountsToCheck is assigned from App.Settings.UserMails, so when both
-                        // refer to the same list this Remove finds nothing and returns false.
-                        _accountsToCheck.Remove(entry);
+                        // Locked as the refresh loop counts the same list on its own thread.
+                        lock (_accountsToCheck)
+                        {
+                            App.Settings.UserMails.Remove(entry);
+                            // _accountsToCheck is assigned from App.Settings.UserMails, so when both
+                            // refer to the same list this Remove finds nothing and returns false.
+                            _accountsToCheck.Remove(entry);
+                        }
                         App.Settings.Save();
                         InvokePropertyChanged("AccountsToCheck");
                         InvokePropertyChanged("AffectedAccounts");
@@ -310,7 +314,10 @@ namespace AccountAlarm.ViewModel.ViewModels
             }
 
             MailCheckModel newModel = new MailCheckModel(newMail);
-            _accountsToCheck.Add(newModel);
+            lock (_accountsToCheck)
+            {
+                _accountsToCheck.Add(newModel);
+            }
             // Settings receives the same list instance, so later changes to _accountsToCheck are
             // what Save writes.
             App.Settings.UserMails = _accountsToCheck;
@@ -420,11 +427,16 @@ namespace AccountAlarm.ViewModel.ViewModels
                     // Counts accounts with at least one breach, ignored breaches included; entries
                     // with 2, 0 and 1 breaches give "2".
                     AffectedAccounts = "0";
-                    foreach (MailCheckModel entry in _accountsToCheck)
+                    // The list is locked while it is counted, as the user adds and removes entries
+                    // on the UI thread.
+                    lock (_accountsToCheck)
                     {
-                        if (entry.Breaches != null && entry.Breaches.Count > 0)
+                        foreach (MailCheckModel entry in _accountsToCheck)
                         {
-                            AffectedAccounts = (int.Parse(AffectedAccounts) + 1).ToString();
+                            if (entry.Breaches != null && entry.Breaches.Count > 0)
+                            {
+                                AffectedAccounts = (int.Parse(AffectedAccounts) + 1).ToString();
+                            }
                         }
                     }
                 }

@@ -17,8 +17,7 @@ namespace HackCheck.View.Controls
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// CallerMemberName fills in the calling property's name when no argument is given, so a
-        /// setter raises its own change.
+        /// CallerMemberName fills in the calling property's name when no argument is given.
         /// </summary>
         void OnPropertyChanged([CallerMemberName] string value = null)
         {
@@ -41,8 +40,8 @@ namespace HackCheck.View.Controls
 
         /// <summary>
         /// Foreground, Background, BorderBrush and DotBrush fill the unchecked slots through their
-        /// callbacks. A callback fires only on an actual change, so a property left at its default
-        /// never copies that default into its field, which then stays null.
+        /// callbacks. A callback fires only on an actual change, so the constructor copies the
+        /// defaults into the fields.
         /// </summary>
         public static readonly DependencyProperty ForegroundProperty =
             DependencyProperty.Register("Foreground", typeof(Brush),
@@ -99,19 +98,19 @@ namespace HackCheck.View.Controls
             DependencyProperty.Register("UserPreferredBorderBrush", typeof(Brush),
                 typeof(ToggleButtonUserControl),
                 new FrameworkPropertyMetadata(Brushes.Yellow,
-                    FrameworkPropertyMetadataOptions.AffectsRender));
+                    FrameworkPropertyMetadataOptions.AffectsRender, ReloadColorsCallback));
 
         /// <summary>
         /// Returned by the computed background brushes (and UserPreferredBorderBrush by the border
         /// brushes) on the side matching
-        /// PreferredValue while IsUserPreferredValue is true. It has no callback, so changing it
-        /// later does not refresh those brushes until ReloadColors runs for another reason.
+        /// PreferredValue while IsUserPreferredValue is true. Its callback, like the border brush's,
+        /// refreshes those brushes when it changes later.
         /// </summary>
         public static readonly DependencyProperty UserPreferredBackgroundProperty =
             DependencyProperty.Register("UserPreferredBackground", typeof(Brush),
                 typeof(ToggleButtonUserControl),
                 new FrameworkPropertyMetadata(Brushes.Yellow,
-                    FrameworkPropertyMetadataOptions.AffectsRender));
+                    FrameworkPropertyMetadataOptions.AffectsRender, ReloadColorsCallback));
 
         /// <summary>
         /// The computed brushes never read IsChecked, so changing it needs no colour refresh.
@@ -139,13 +138,14 @@ namespace HackCheck.View.Controls
                     FrameworkPropertyMetadataOptions.AffectsRender, ReloadColorsCallback));
 
         /// <summary>
-        /// While true, mouse presses do not execute Command.
+        /// While true, mouse presses do not execute Command. Its callback switches the visual
+        /// state, also when a binding or style sets it.
         /// </summary>
         public static readonly DependencyProperty ProcessingProperty =
             DependencyProperty.Register("Processing", typeof(bool),
                 typeof(ToggleButtonUserControl),
                 new FrameworkPropertyMetadata(false,
-                    FrameworkPropertyMetadataOptions.AffectsRender));
+                    FrameworkPropertyMetadataOptions.AffectsRender, SetProcessingCallback));
 
         public static readonly DependencyProperty CommandProperty =
             DependencyProperty.Register("Command", typeof(ICommand),
@@ -168,7 +168,7 @@ namespace HackCheck.View.Controls
 
         /// <summary>
         /// Each callback writes through the computed property's setter, which stores the field and
-        /// raises PropertyChanged for it.
+        /// raises PropertyChanged for every computed brush, as the other side may read that field.
         /// </summary>
         static void SetForegroundCallback(DependencyObject d, DependencyPropertyChangedEventArgs e) =>
             (d as ToggleButtonUserControl).UncheckedForegroundBrush = e.NewValue as Brush;
@@ -194,8 +194,24 @@ namespace HackCheck.View.Controls
         static void SetDotBrushCheckedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e) =>
             (d as ToggleButtonUserControl).CheckedDotBrush = e.NewValue as Brush;
 
+        static void SetProcessingCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            // With useTransitions false the switch to Processing or Idle is immediate.
+            // GoToState returns false and changes nothing if the element lacks that state.
+            VisualStateManager.GoToState((d as ToggleButtonUserControl).Button, (bool)e.NewValue ? "Processing" : "Idle", false);
+        }
+
         public ToggleButtonUserControl()
         {
+            // The brushes left at their defaults get no callback, so their defaults are copied here.
+            _uncheckedForegroundBrush = Foreground;
+            _uncheckedDotBrush = DotBrush;
+            _uncheckedBackgroundBrush = Background;
+            _uncheckedBorderBrush = BorderBrush;
+            _checkedForegroundBrush = ForegroundChecked;
+            _checkedDotBrush = DotBrushChecked;
+            _checkedBackgroundBrush = BackgroundChecked;
+            _checkedBorderBrush = BorderBrushChecked;
             InitializeComponent();
             // The tunnelling Preview event reaches this handler before the inner element's own
             // mouse handling can mark it handled. It fires for any mouse button, on press rather
@@ -353,9 +369,6 @@ namespace HackCheck.View.Controls
             get { return (bool)GetValue(ProcessingProperty); }
             set
             {
-                // With useTransitions false the switch to Processing or Idle is immediate.
-                // GoToState returns false and changes nothing if the element lacks that state.
-                VisualStateManager.GoToState(Button, value ? "Processing" : "Idle", false);
                 SetValue(ProcessingProperty, value);
             }
         }
@@ -397,8 +410,8 @@ namespace HackCheck.View.Controls
 
         public Brush UncheckedForegroundBrush
         {
-            get => Inverted ? _uncheckedForegroundBrush : _checkedForegroundBrush;
-            set { _uncheckedForegroundBrush = value; OnPropertyChanged(); }
+            get => Inverted ? _checkedForegroundBrush : _uncheckedForegroundBrush;
+            set { _uncheckedForegroundBrush = value; ReloadColors(); }
         }
 
         public Brush UncheckedDotBrush
@@ -407,7 +420,7 @@ namespace HackCheck.View.Controls
             // PreferredValue true, each side shows its own dot. With PreferredValue false the two
             // are swapped. With Inverted true, both sides show the unchecked dot.
             get => (!Inverted && !PreferredValue) ? _checkedDotBrush : _uncheckedDotBrush;
-            set { _uncheckedDotBrush = value; OnPropertyChanged(); }
+            set { _uncheckedDotBrush = value; ReloadColors(); }
         }
 
         public Brush UncheckedBackgroundBrush
@@ -425,7 +438,7 @@ namespace HackCheck.View.Controls
                 // unchecked one.
                 return (!Inverted && !PreferredValue) ? _checkedBackgroundBrush : _uncheckedBackgroundBrush;
             }
-            set { _uncheckedBackgroundBrush = value; OnPropertyChanged(); }
+            set { _uncheckedBackgroundBrush = value; ReloadColors(); }
         }
 
         public Brush UncheckedBorderBrush
@@ -436,13 +449,13 @@ namespace HackCheck.View.Controls
                     return UserPreferredBorderBrush;
                 return (!Inverted && !PreferredValue) ? _checkedBorderBrush : _uncheckedBorderBrush;
             }
-            set { _uncheckedBorderBrush = value; OnPropertyChanged(); }
+            set { _uncheckedBorderBrush = value; ReloadColors(); }
         }
 
         public Brush CheckedForegroundBrush
         {
             get => Inverted ? _uncheckedForegroundBrush : _checkedForegroundBrush;
-            set { _checkedForegroundBrush = value; OnPropertyChanged(); }
+            set { _checkedForegroundBrush = value; ReloadColors(); }
         }
 
         public Brush CheckedDotBrush
@@ -450,7 +463,7 @@ namespace HackCheck.View.Controls
             // Mirror of UncheckedDotBrush: the checked dot appears only when Inverted is false and
             // PreferredValue is true.
             get => (!Inverted && PreferredValue) ? _checkedDotBrush : _uncheckedDotBrush;
-            set { _checkedDotBrush = value; OnPropertyChanged(); }
+            set { _checkedDotBrush = value; ReloadColors(); }
         }
 
         public Brush CheckedBackgroundBrush
@@ -463,7 +476,7 @@ namespace HackCheck.View.Controls
                     return UserPreferredBackground;
                 return (!Inverted && PreferredValue) ? _checkedBackgroundBrush : _uncheckedBackgroundBrush;
             }
-            set { _checkedBackgroundBrush = value; OnPropertyChanged(); }
+            set { _checkedBackgroundBrush = value; ReloadColors(); }
         }
 
         public Brush CheckedBorderBrush
@@ -474,7 +487,7 @@ namespace HackCheck.View.Controls
                     return UserPreferredBorderBrush;
                 return (!Inverted && PreferredValue) ? _checkedBorderBrush : _uncheckedBorderBrush;
             }
-            set { _checkedBorderBrush = value; OnPropertyChanged(); }
+            set { _checkedBorderBrush = value; ReloadColors(); }
         }
     }
 }
