@@ -23,7 +23,7 @@ namespace AlbeLix.Helper
         /// <summary>
         /// Throws for zero (an id that was never set) and for negative values.
         /// </summary>
-        public static void ThrowIfNullorLess(int value, string name = null)
+        public static void ThrowIfZeroOrLess(int value, string name = null)
         {
             if (value <= 0)
                 throw new ArgumentOutOfRangeException(name, value, "The value must be greater than zero.");
@@ -35,7 +35,7 @@ namespace AlbeLix.Helper
         public static void ValidateAppInformation(AppInformation appInformation)
         {
             ThrowIfNull(appInformation, nameof(appInformation));
-            ThrowIfNullorLess(appInformation.AppId, nameof(appInformation.AppId));
+            ThrowIfZeroOrLess(appInformation.AppId, nameof(appInformation.AppId));
             ThrowIfNullOrWhitespace(appInformation.AppName, nameof(appInformation.AppName));
         }
     }

@@ -75,7 +75,7 @@ namespace MinoDor.Helper
         public static string GetOfferUrl(AppInformation appInformation, Dialog dialog, int daysLeft = -1)
         {
             Guard.ThrowIfNull(appInformation, nameof(appInformation));
-            Guard.ThrowIfNullorLess(appInformation.AppId, nameof(appInformation.AppId));
+            Guard.ThrowIfZeroOrLess(appInformation.AppId, nameof(appInformation.AppId));
             Guard.ThrowIfNullOrWhitespace(appInformation.PromoTag, nameof(appInformation.PromoTag));
             // Lowercased so the "-portal" suffix check ignores case.
             string promoTag = appInformation.PromoTag.ToLower();
@@ -102,7 +102,7 @@ namespace MinoDor.Helper
         public static async System.Threading.Tasks.Task<OfferPriceInformationResponse> GetOfferPriceInformationAsync(AppInformation appInformation, Dialog dialog)
         {
             Guard.ThrowIfNull(appInformation, nameof(appInformation));
-            Guard.ThrowIfNullorLess(appInformation.AppId, nameof(appInformation.AppId));
+            Guard.ThrowIfZeroOrLess(appInformation.AppId, nameof(appInformation.AppId));
 
             if (_dialogDiscounts[dialog] == Discount.Offer)
             {
@@ -122,7 +122,7 @@ namespace MinoDor.Helper
         public static async System.Threading.Tasks.Task<PriceInformationResponse> GetPriceInformationAsync(AppInformation appInformation)
         {
             Guard.ThrowIfNull(appInformation, nameof(appInformation));
-            Guard.ThrowIfNullorLess(appInformation.AppId, nameof(appInformation.AppId));
+            Guard.ThrowIfZeroOrLess(appInformation.AppId, nameof(appInformation.AppId));
 
             PriceInformationResponse priceInfoResponse = await RemotePricingService.Instance.GetPriceInformationAsync(appInformation);
             return priceInfoResponse.Status == PriceStatus.Ready ? priceInfoResponse : null;

@@ -30,7 +30,7 @@ namespace AlbeLix.Models.Remote
                     dataContent = string.Empty;
             }
 
-            return new RemoteEndpointResponse(Convert.ToInt32((object)restResponse.StatusCode), metaContent, dataContent, restResponse.Headers);
+            return new RemoteEndpointResponse(Convert.ToInt32(restResponse.StatusCode), metaContent, dataContent, restResponse.Headers);
         }
     }
 }

@@ -93,7 +93,7 @@ namespace MinoDor.Model.Pricing.Remote
         public async Task<PriceInformationResponse> GetPriceInformationAsync(AppInformation appInformation)
         {
             Guard.ThrowIfNull(appInformation, nameof(appInformation));
-            Guard.ThrowIfNullorLess(appInformation.AppId, nameof(appInformation.AppId));
+            Guard.ThrowIfZeroOrLess(appInformation.AppId, nameof(appInformation.AppId));
 
             // This header is added to the fixed ones the endpoint sets on every request.
             Dictionary<string, string> headers = new Dictionary<string, string>()
@@ -116,7 +116,7 @@ namespace MinoDor.Model.Pricing.Remote
         public async Task<OfferPriceInformationResponse> GetOfferPriceInformationAsync(AppInformation appInformation)
         {
             Guard.ThrowIfNull(appInformation, nameof(appInformation));
-            Guard.ThrowIfNullorLess(appInformation.AppId, nameof(appInformation.AppId));
+            Guard.ThrowIfZeroOrLess(appInformation.AppId, nameof(appInformation.AppId));
 
             Dictionary<string, string> headers = new Dictionary<string, string>()
             {
