@@ -94,11 +94,11 @@ namespace DraneRia.FileHandler {
 
 				// Both files are created empty, so later handlers see the name as taken.
 				Directory.CreateDirectory(Path.GetDirectoryName(_whileDownloadingDestinationPath));
-				using (var _ = File.CreateText(_whileDownloadingDestinationPath)) {
-					_.Write(string.Empty);
+				using (var writer = File.CreateText(_whileDownloadingDestinationPath)) {
+					writer.Write(string.Empty);
 				}
-				using (var _ = File.CreateText(_destinationPath)) {
-					_.Write(string.Empty);
+				using (var writer = File.CreateText(_destinationPath)) {
+					writer.Write(string.Empty);
 				}
 
 				WaitForFile(_whileDownloadingDestinationPath);
@@ -146,11 +146,11 @@ namespace DraneRia.FileHandler {
 				if (File.Exists(_whileDownloadingDestinationPath))
 					File.Delete(_whileDownloadingDestinationPath);
 
-				using (var _ = File.CreateText(_destinationPath)) {
-					_.Write(string.Empty);
+				using (var writer = File.CreateText(_destinationPath)) {
+					writer.Write(string.Empty);
 				}
-				using (var _ = File.CreateText(_whileDownloadingDestinationPath)) {
-					_.Write(string.Empty);
+				using (var writer = File.CreateText(_whileDownloadingDestinationPath)) {
+					writer.Write(string.Empty);
 				}
 			}
 		}

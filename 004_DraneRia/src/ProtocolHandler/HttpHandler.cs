@@ -44,8 +44,7 @@ namespace DraneRia.ProtocolHandler {
 		/// Content-Length, so equal sizes with different content count as the same file.
 		/// </summary>
 		private bool IsSameFile( DownloadItemState state, HttpWebResponse response ) {
-			var isSameFile = state.ContentSize == response.ContentLength;
-			return isSameFile;
+			return state.ContentSize == response.ContentLength;
 		}
 
 		/// <summary>
