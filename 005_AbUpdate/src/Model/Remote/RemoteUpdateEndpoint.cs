@@ -91,9 +91,7 @@ namespace AbUpdate.Model.Remote
                     dataContent = string.Empty;
             }
 
-            // ReSharper disable once RedundantCast
-            var retVal = new RemoteEndpointResponse(Convert.ToInt32((object)restResponse.StatusCode), metaContent, dataContent, restResponse.Headers);
-            return retVal;
+            return new RemoteEndpointResponse(Convert.ToInt32(restResponse.StatusCode), metaContent, dataContent, restResponse.Headers);
         }
     }
 }

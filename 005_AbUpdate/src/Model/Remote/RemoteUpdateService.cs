@@ -329,15 +329,15 @@ namespace AbUpdate.Model.Remote
                 }
             };
 
-            var _updateDownloadEventData = new UpdateDownloadEventData();
+            var updateDownloadEventData = new UpdateDownloadEventData();
 
             downloadItem.DownloadAsync((sender, contentSize, downloadedBytes) =>
             {
-                _updateDownloadEventData.DownloadSize = contentSize;
-                _updateDownloadEventData.DownloadProgress = downloadedBytes;
-                _updateDownloadEventData.UpdateDownloadState = UpdateDownloadState.Downloading;
+                updateDownloadEventData.DownloadSize = contentSize;
+                updateDownloadEventData.DownloadProgress = downloadedBytes;
+                updateDownloadEventData.UpdateDownloadState = UpdateDownloadState.Downloading;
 
-                downloadCallback.Invoke(_updateDownloadEventData);
+                downloadCallback.Invoke(updateDownloadEventData);
             });
         }
 
@@ -401,11 +401,11 @@ namespace AbUpdate.Model.Remote
                         }
                     }
                 }
-                catch (Exception fnfException)
+                catch (Exception e)
                 {
                     downloadUri = null;
                     _downloadStateFileName = null;
-                    _logger.Error("Error while preparing download for automatic update.", fnfException);
+                    _logger.Error("Error while preparing download for automatic update.", e);
 
                     downloadCallback.Invoke(new UpdateDownloadEventData
                     {
