@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace PrinoTia.View.Views.Default.Pages;
 
 /// <summary>
-/// Interaction logic for PleaseWait.xaml
+/// Interaction logic for PleaseWaitView.xaml
 /// </summary>
 public partial class PleaseWaitView : UserControl
 {
