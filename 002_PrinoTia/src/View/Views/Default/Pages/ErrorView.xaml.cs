@@ -23,12 +23,12 @@ public partial class ErrorView : UserControl
 #endregion Constructor
 
 #region ViewModelChanged()
-	private void ViewModelChanged(ViewModelEventEnum arg1, object arg2)
+	private void ViewModelChanged(ViewModelEventEnum viewModelEvent, object viewModel)
 	{
-		switch(arg1)
+		switch(viewModelEvent)
 		{
 			case ViewModelEventEnum.Added:
-				this.DataContext = arg2;
+				this.DataContext = viewModel;
 				break;
 			// A removal leaves the previous one bound.
 			case ViewModelEventEnum.Removed:

@@ -33,12 +33,12 @@ public partial class LicenseOnlineRegistrationView : UserControl
 #endregion Constructor
 
 #region ViewModelChanged()
-	private void ViewModelChanged(ViewModelEventEnum arg1, object arg2)
+	private void ViewModelChanged(ViewModelEventEnum viewModelEvent, object viewModel)
 	{
-		switch(arg1)
+		switch(viewModelEvent)
 		{
 			case ViewModelEventEnum.Added:
-				this.DataContext = arg2;
+				this.DataContext = viewModel;
 				break;
 			// A removal keeps the last view model bound.
 			case ViewModelEventEnum.Removed:

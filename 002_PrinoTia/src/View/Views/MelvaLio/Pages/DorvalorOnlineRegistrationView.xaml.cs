@@ -34,12 +34,12 @@ public partial class DorvalorOnlineRegistrationView : UserControl
 #endregion Constructor
 
 #region ViewModelChanged()
-	private void ViewModelChanged(ViewModelEventEnum arg1, object arg2)
+	private void ViewModelChanged(ViewModelEventEnum viewModelEvent, object viewModel)
 	{
-		switch(arg1)
+		switch(viewModelEvent)
 		{
 			case ViewModelEventEnum.Added:
-				this.DataContext = arg2;
+				this.DataContext = viewModel;
 				break;
 			// A removal leaves the old view model as data context until another is added.
 			case ViewModelEventEnum.Removed:
