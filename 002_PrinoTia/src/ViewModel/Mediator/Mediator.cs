@@ -14,11 +14,11 @@ namespace PrinoTia.ViewModel.Mediator
 
         public void Register(string token, Action<object> callback)
         {
-            if (!PlDict.ContainsKey(token))
+            if (!_callbacksByToken.ContainsKey(token))
             {
                 var listCallbacks = new List<Action<object>>();
                 listCallbacks.Add(callback);
-                PlDict.Add(token, listCallbacks);
+                _callbacksByToken.Add(token, listCallbacks);
             }
             else
             {
@@ -26,21 +26,21 @@ namespace PrinoTia.ViewModel.Mediator
                 // one already stored, so a second subscriber instance of the same handler is
                 // dropped.
                 var isDuplicate = false;
-                foreach (var action in PlDict[token])
+                foreach (var action in _callbacksByToken[token])
                     if (action.Method.DeclaringType.FullName + "." + action.Method.Name ==
                         callback.Method.DeclaringType.FullName + "." + callback.Method.Name)
                         isDuplicate = true;
 
                 if (!isDuplicate)
-                    PlDict[token].Add(callback);
+                    _callbacksByToken[token].Add(callback);
             }
         }
 
         public void Unregister(string token, Action<object> callback)
         {
             // Unregistering an unknown token or callback is a no-op.
-            if (PlDict.ContainsKey(token))
-                PlDict[token].Remove(callback);
+            if (_callbacksByToken.ContainsKey(token))
+                _callbacksByToken[token].Remove(callback);
         }
 
         public void NotifyColleagues(string token)
@@ -51,9 +51,9 @@ namespace PrinoTia.ViewModel.Mediator
         public void NotifyColleagues(string token, object args)
         {
             // Notifying a token with no registrations does nothing.
-            if (PlDict.ContainsKey(token))
+            if (_callbacksByToken.ContainsKey(token))
             {
-                foreach (var callback in PlDict[token])
+                foreach (var callback in _callbacksByToken[token])
                 {
                     callback(args);
                 }
@@ -64,7 +64,7 @@ namespace PrinoTia.ViewModel.Mediator
 
         #region Fields
 
-        private readonly IDictionary<string, List<Action<object>>> PlDict =
+        private readonly IDictionary<string, List<Action<object>>> _callbacksByToken =
             new Dictionary<string, List<Action<object>>>();
 
         #endregion
