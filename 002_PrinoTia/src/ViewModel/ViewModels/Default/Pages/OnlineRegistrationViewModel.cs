@@ -133,14 +133,14 @@ namespace PrinoTia.ViewModel.ViewModels.Default.Pages
             _appInformation = appInformation;
         }
 
-        private void PrefillUserInformation(User _user)
+        private void PrefillUserInformation(User user)
         {
-            if (_user == null)
+            if (user == null)
                 return;
 
-            _email = _user.Email;
-            _firstName = _user.FirstName;
-            _lastName = _user.LastName;
+            _email = user.Email;
+            _firstName = user.FirstName;
+            _lastName = user.LastName;
         }
 
         private void ShowUnlockKeyView(object obj)
