@@ -34,10 +34,9 @@ public class ProgramInformation
 
     public override string ToString()
     {
-        var programInfo = string.Format(
+        return string.Format(
             CultureInfo.InvariantCulture, "{0}-{1}-({2})-{3}", this.Version, this.AppName, this.AppId, this.PromoTag
         );
-        return programInfo;
     }
 
     public override bool Equals(object obj)

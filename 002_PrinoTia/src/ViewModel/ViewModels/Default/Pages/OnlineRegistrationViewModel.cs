@@ -279,9 +279,7 @@ namespace PrinoTia.ViewModel.ViewModels.Default.Pages
 
             if (PropErrors.ContainsKey(propertyName)) PropErrors.Remove(propertyName);
 
-            var result = value;
-
-            if (!result)
+            if (!value)
             {
                 PropErrors.Add(propertyName, new List<string> { _language.GetTranslation("PrinoTia", "PrinoTia.ErrorTerms") });
                 InvokeErrorsChanged(propertyName);

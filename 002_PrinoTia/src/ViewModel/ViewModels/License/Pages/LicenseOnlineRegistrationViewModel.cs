@@ -484,9 +484,7 @@ namespace PrinoTia.ViewModel.ViewModels.License.Pages
 				PropErrors.Remove(propertyName);
 			}
 
-			var result = value;
-
-			if (!result)
+			if (!value)
 			{
 				PropErrors.Add(propertyName, new List<string> { _language.GetTranslation("PrinoTia", "PrinoTia.ErrorTerms") });
 				InvokeErrorsChanged(propertyName);
