@@ -13,7 +13,7 @@ namespace MinoDor.Helper
         /// </summary>
         public static void ShowManualUpdateAvailable(string programName, string url, string version = null, IAbLog logger = null)
         {
-            ViewHelper.ExecuteOnGuiThread((Action)(() =>
+            ViewHelper.ExecuteOnGuiThread(() =>
             {
                 if (Application.Current == null) return;
 
@@ -47,7 +47,7 @@ namespace MinoDor.Helper
                 {
                     InternetHelper.OpenUrl(url);
                 }
-            }));
+            });
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace MinoDor.Helper
         /// </summary>
         public static void ShowUpdateAvailable(string programName, string version = null, IAbLog logger = null)
         {
-            ViewHelper.ExecuteOnGuiThread((Action)(() =>
+            ViewHelper.ExecuteOnGuiThread(() =>
             {
                 if (Application.Current == null) return;
 
@@ -87,7 +87,7 @@ namespace MinoDor.Helper
                 {
                     MessageBox.Show(message, title, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 }
-            }));
+            });
         }
     }
 }
