@@ -17,7 +17,7 @@ namespace MinoDor.View.Controls.LicenseScreen
         /// </summary>
         public LicenseScreen()
         {
-            // This loads markup that holds only an empty border. The hosting window sets the
+            // This loads the screen's texts and buttons from its markup. The hosting window sets the
             // DataContext.
             InitializeComponent();
         }
