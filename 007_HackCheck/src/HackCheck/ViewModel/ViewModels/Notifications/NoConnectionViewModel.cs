@@ -16,7 +16,7 @@ namespace HackCheck.ViewModel.ViewModels.Notifications
     /// <list type="bullet">
     ///   <item><description><see cref="UpdateNotify"/>: Always <c>true</c>.</description></item>
     ///   <item><description><see cref="ClosePopupCommand"/>: Dismisses the popup.</description></item>
-    ///   <item><description><see cref="IsLanvenex"/>: Flag indicating a LanveNex edition of the app.</description></item>
+    ///   <item><description><see cref="IsLanvenex"/>: Flag indicating a Lanvenex edition of the app.</description></item>
     ///   <item><description><see cref="IsPromotionVersion"/>: Flag indicating a promotion build of the app.</description></item>
     ///   <item><description><see cref="Description"/>: Localized "no internet" message.</description></item>
     /// </list>
@@ -29,10 +29,10 @@ namespace HackCheck.ViewModel.ViewModels.Notifications
         public bool UpdateNotify => true;
 
         /// <summary>
-        /// Gets a value indicating whether the current version is a LanveNex version.
+        /// Gets a value indicating whether the current version is a Lanvenex version.
         /// </summary>
         /// <value>
-        /// <c>true</c> if the current version is a LanveNex version, otherwise <c>false</c>.
+        /// <c>true</c> if the current version is a Lanvenex version, otherwise <c>false</c>.
         /// </value>
         public bool IsLanvenex => App.IsLanvenex;
 

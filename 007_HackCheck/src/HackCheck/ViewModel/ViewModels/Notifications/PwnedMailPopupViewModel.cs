@@ -21,10 +21,10 @@ namespace HackCheck.ViewModel.ViewModels.Notifications
         private readonly PwnedMailPopup _balloon;
 
         /// <summary>
-        /// Gets a value indicating whether the current version is a LanveNex version.
+        /// Gets a value indicating whether the current version is a Lanvenex version.
         /// </summary>
         /// <value>
-        /// <c>true</c> if the current version is a LanveNex version, otherwise <c>false</c>.
+        /// <c>true</c> if the current version is a Lanvenex version, otherwise <c>false</c>.
         /// </value>
         public bool IsLanvenex => App.IsLanvenex;
 

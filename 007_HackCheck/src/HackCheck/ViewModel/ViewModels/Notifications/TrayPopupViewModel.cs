@@ -18,7 +18,7 @@ namespace HackCheck.ViewModel.ViewModels.Notifications
     /// Exposed state:
     /// <list type="bullet">
     ///   <item><description><see cref="UpdateNotify"/>: Whether update notifications should be shown.</description></item>
-    ///   <item><description><see cref="IsLanvenex"/>: Flag indicating a LanveNex edition of the app.</description></item>
+    ///   <item><description><see cref="IsLanvenex"/>: Flag indicating a Lanvenex edition of the app.</description></item>
     ///   <item><description><see cref="IsPromotionVersion"/>: Flag indicating a promotion build of the app.</description></item>
     ///   <item><description><see cref="CheckingProccess"/>: Localized "checking in progress" label.</description></item>
     ///   <item><description><see cref="BreachMessage"/>: Localized label for the last breach date.</description></item>
@@ -40,10 +40,10 @@ namespace HackCheck.ViewModel.ViewModels.Notifications
         public bool UpdateNotify => true;
 
         /// <summary>
-        /// Gets a value indicating whether the current version is a LanveNex version.
+        /// Gets a value indicating whether the current version is a Lanvenex version.
         /// </summary>
         /// <value>
-        /// <c>true</c> if the current version is a LanveNex version, otherwise <c>false</c>.
+        /// <c>true</c> if the current version is a Lanvenex version, otherwise <c>false</c>.
         /// </value>
         public bool IsLanvenex => App.IsLanvenex;
 

@@ -17,7 +17,7 @@ namespace HackCheck.ViewModel.ViewModels.Notifications
     ///   <item><description><see cref="ClosePopupCommand"/>: Closes the notification.</description></item>
     ///   <item><description><see cref="OpenApplicationCommand"/>: Opens the application and the trial screen.</description></item>
     /// </list>
-    /// Exposes localized strings <see cref="Text"/> and <see cref="Subtext"/> and the LanveNex /
+    /// Exposes localized strings <see cref="Text"/> and <see cref="Subtext"/> and the Lanvenex /
     /// promotion flags.
     /// </remarks>
     internal class TrialNotificationViewModel
@@ -28,10 +28,10 @@ namespace HackCheck.ViewModel.ViewModels.Notifications
         private readonly int _daysLeft;
 
         /// <summary>
-        /// Gets a value indicating whether the current version is a LanveNex version.
+        /// Gets a value indicating whether the current version is a Lanvenex version.
         /// </summary>
         /// <value>
-        /// <c>true</c> if the current version is a LanveNex version, otherwise <c>false</c>.
+        /// <c>true</c> if the current version is a Lanvenex version, otherwise <c>false</c>.
         /// </value>
         public bool IsLanvenex => App.IsLanvenex;
 
