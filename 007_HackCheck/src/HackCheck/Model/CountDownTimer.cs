@@ -17,7 +17,7 @@ namespace HackCheck.Model
         private Timer _timer;
         private TimeSpan _interval = new TimeSpan(0,0,1);
         private readonly TimeSpan _defaultCountDown;
-        private Action _tick;
+        private Action _actionMethod;
 
         public TimeSpan CheckNowCountDownLeft
         {
@@ -68,12 +68,12 @@ namespace HackCheck.Model
         {
             get
             {
-                return _tick;
+                return _actionMethod;
             }
 
             set
             {
-                _tick = value;
+                _actionMethod = value;
             }
         }
 

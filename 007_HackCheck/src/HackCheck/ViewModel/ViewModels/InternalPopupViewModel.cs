@@ -28,7 +28,7 @@ namespace HackCheck.ViewModel.ViewModels
         private readonly HackCheckBaseViewModel _hackCheckBaseViewModel;
         private AccountType? _currentAccountType = null;
         private bool _checkNumberUserInputValid;
-        private bool _showAddEmailPopup;
+        private bool _showCreateAccountPopup;
         private bool _showEmailValidationPopup;
         private bool _showMessagePopup;
         private bool _showPasswordCheckPopup;
@@ -101,11 +101,11 @@ namespace HackCheck.ViewModel.ViewModels
 
         public bool ShowCreateAccountPopup
         {
-            get => _showAddEmailPopup;
+            get => _showCreateAccountPopup;
             set
             {
                 ToggleBackgroundBlur(value);
-                SetProperty(ref _showAddEmailPopup, value);
+                SetProperty(ref _showCreateAccountPopup, value);
             }
         }
 
