@@ -106,9 +106,9 @@ namespace HackCheck.Helper
             // Hashes with no matching breach are skipped, and only the first match is flagged.
             // Flags that are already true are never cleared. The list is changed in place and
             // returned as is.
-            foreach (int hashes in mailViewModel.IgnoredBreaches)
+            foreach (int hash in mailViewModel.IgnoredBreaches)
             {
-                BreachViewModel? breached = breachViewModels.FirstOrDefault(x => x.GetHashCode() == hashes);
+                BreachViewModel? breached = breachViewModels.FirstOrDefault(x => x.GetHashCode() == hash);
                 if (breached != null)
                 {
                     breached.IgnoreBreach = true;
@@ -126,11 +126,11 @@ namespace HackCheck.Helper
         public static List<BreachViewModel> TransferResolvedValues(List<BreachViewModel> breachViewModels, MailViewModel mailViewModel)
         {
             //Use hashset for more efficient lookups/containment checks
-            HashSet<int> ignoredHashes = new HashSet<int>(mailViewModel.ResolvedBreaches);
+            HashSet<int> resolvedHashes = new HashSet<int>(mailViewModel.ResolvedBreaches);
             
             // Unlike the ignore transfer, this overwrites every breach, so any breach not in the
             // set ends up false.
-            breachViewModels.ForEach(bvm => bvm.ResolveBreach = ignoredHashes.Contains(bvm.GetHashCode()));
+            breachViewModels.ForEach(bvm => bvm.ResolveBreach = resolvedHashes.Contains(bvm.GetHashCode()));
             return breachViewModels;
         }
 

@@ -25,9 +25,9 @@ namespace HackCheck.View.Converters
             {
                 // A null or non-AccountType value makes the cast throw; it is logged and null is
                 // returned.
-                var restorecode = (AccountType)value == AccountType.Email ? "IconEmailGlyph" : "IconPhoneGlyph";
+                var glyphKey = (AccountType)value == AccountType.Email ? "IconEmailGlyph" : "IconPhoneGlyph";
 
-                return Application.Current.FindResource(restorecode);
+                return Application.Current.FindResource(glyphKey);
             }
             catch (Exception ex)
             {

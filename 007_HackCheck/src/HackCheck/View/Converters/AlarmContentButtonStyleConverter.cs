@@ -29,15 +29,15 @@ namespace HackCheck.View.Converters
 
             try
             {
-                var breachview = (List<BreachViewModel>)values[0];
+                var breaches = (List<BreachViewModel>)values[0];
                 var hasBreach = (bool)values[1];
                 // All is true for an empty list, so an empty list also yields green below.
-                var allBreachesIgnored = breachview.All(x => x.IgnoreBreach);
+                var allBreachesIgnored = breaches.All(x => x.IgnoreBreach);
 
                 if (!hasBreach)
                     return Application.Current.FindResource("SplitButtonContentButtonStyle");
 
-                else if ((breachview.Count == 0) || allBreachesIgnored)
+                else if ((breaches.Count == 0) || allBreachesIgnored)
                     return Application.Current.FindResource("GreenSplitButtonContentButtonStyle");
 
                 else

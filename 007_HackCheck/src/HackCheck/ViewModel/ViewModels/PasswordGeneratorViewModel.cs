@@ -314,14 +314,14 @@ public class PasswordGeneratorViewModel : BaseViewModel
     private void InitRequiredCharacterClassProperties()
     {
         // require initialization flags
-        foreach (var crc in App.Settings.PasswordGeneratorOptions.RequiredCharacterClasses)
+        foreach (var requiredClasses in App.Settings.PasswordGeneratorOptions.RequiredCharacterClasses)
         {
-            if (crc.HasFlag(CharacterClass.LowerCase)) _requireLowerCase = true;
-            if (crc.HasFlag(CharacterClass.UpperCase)) _requireUpperCase = true;
-            if (crc.HasFlag(CharacterClass.Digits)) _requireDigit = true;
+            if (requiredClasses.HasFlag(CharacterClass.LowerCase)) _requireLowerCase = true;
+            if (requiredClasses.HasFlag(CharacterClass.UpperCase)) _requireUpperCase = true;
+            if (requiredClasses.HasFlag(CharacterClass.Digits)) _requireDigit = true;
             // HasFlag is true when every bit of Special is set, so one required entry that also
             // carries Minus, Underscore or Bracket bits still counts as Special.
-            if (crc.HasFlag(CharacterClasses.Special)) _requireSpecial = true;
+            if (requiredClasses.HasFlag(CharacterClasses.Special)) _requireSpecial = true;
         }
     }
 
