@@ -19,9 +19,9 @@ namespace HackCheck.View.Controls
         /// <summary>
         /// CallerMemberName fills in the calling property's name when no argument is given.
         /// </summary>
-        void OnPropertyChanged([CallerMemberName] string value = null)
+        void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(value));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace HackCheck.View.Controls
         [Browsable(true)]
         public object CommandParameter
         {
-            get { return (object)GetValue(CommandParameterProperty); }
+            get { return GetValue(CommandParameterProperty); }
             set { SetValue(CommandParameterProperty, value); }
         }
 

@@ -315,10 +315,9 @@ namespace HackCheck.ViewModel.ViewModels
         {
             // The view must be one of the names above. An unknown name gives index -1, and
             // indexing with it throws ArgumentOutOfRangeException.
-            var index = _views.FindIndex(item => item == view);
             // This index is what ToggleDevView and ToggleSettings compare against to decide
             // whether to close or open their view.
-            _currentViewIndex = index;
+            _currentViewIndex = _views.FindIndex(item => item == view);
             SelectedView = _views[_currentViewIndex];
         }
     }
