@@ -2,11 +2,11 @@ using AccountAlarm.Common.Model;
 
 namespace AccountAlarm.ViewModel
 {
-    internal delegate void MyEventHandler(object sender);
+    internal delegate void NewEmailAddedEventHandler(object sender);
 
-    internal delegate void MyEventHandler2(object sender);
+    internal delegate void DetailsBackClickedEventHandler(object sender);
 
-    internal delegate void MyEventHandler3(object sender);
+    internal delegate void DetailsClickedEventHandler(object sender);
 
     internal delegate void MyEventHandler4(object sender);
 
@@ -16,11 +16,11 @@ namespace AccountAlarm.ViewModel
     /// </summary>
     internal class InterViewModelCommunication
     {
-        public static event MyEventHandler NewEmailAddedEvent;
+        public static event NewEmailAddedEventHandler NewEmailAddedEvent;
 
-        public static event MyEventHandler2 DetailsBackClickedEvent;
+        public static event DetailsBackClickedEventHandler DetailsBackClickedEvent;
 
-        public static event MyEventHandler3 DetailsClickedEvent;
+        public static event DetailsClickedEventHandler DetailsClickedEvent;
 
         public void NewEmailAdded()
         {

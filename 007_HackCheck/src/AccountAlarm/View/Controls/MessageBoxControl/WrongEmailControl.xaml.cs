@@ -13,24 +13,24 @@ namespace AccountAlarm.View.Controls.MessageBoxControl
         /// Registered under the names uiText and uiTextHeadline, matching the CLR properties below,
         /// so XAML bindings by those names reach these values.
         /// </summary>
-        public static readonly DependencyProperty StateProperty =
+        public static readonly DependencyProperty uiTextProperty =
             DependencyProperty.Register("uiText", typeof(string), typeof(WrongEmailControl), new PropertyMetadata(string.Empty));
 
-        public static readonly DependencyProperty StateProperty2 =
+        public static readonly DependencyProperty uiTextHeadlineProperty =
             DependencyProperty.Register("uiTextHeadline", typeof(string), typeof(WrongEmailControl), new PropertyMetadata(string.Empty));
 
         public string uiText
         {
-            get { return (string)GetValue(StateProperty); }
-            set { SetValue(StateProperty, value); }
+            get { return (string)GetValue(uiTextProperty); }
+            set { SetValue(uiTextProperty, value); }
         }
 
         public event ButtonClicked ButtonClicked;
 
         public string uiTextHeadline
         {
-            get { return (string)GetValue(StateProperty2); }
-            set { SetValue(StateProperty2, value); }
+            get { return (string)GetValue(uiTextHeadlineProperty); }
+            set { SetValue(uiTextHeadlineProperty, value); }
         }
 
         public WrongEmailControl()
