@@ -1,6 +1,5 @@
 using AlbeLix.Helper;
 using AbLog.Commons.Interfaces;
-using System;
 using System.Windows;
 
 namespace MinoDor.Helper
